@@ -1,0 +1,18 @@
+using System.Collections;
+using UnityEngine;
+public class BackgroundVisibility : MonoBehaviour, IVisible
+{
+  public void OnBecameInvisible()
+  {
+    if(gameObject.activeInHierarchy)
+    {
+      StartCoroutine(PushObject());
+    }
+  }
+
+  IEnumerator PushObject(float afterTime = 0.5f)
+  {
+    yield return new WaitForSeconds(afterTime);
+    gameObject.Recycle();
+  }
+}

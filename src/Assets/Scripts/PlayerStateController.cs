@@ -1,0 +1,47 @@
+using UnityEngine;
+using Garmerel;
+
+public class PlayerStateController : StateController 
+{
+	public delegate void StateChange(PlayerState state);
+	public StateChange onStateChange;
+
+	private bool resetFlag = false;
+
+	public PlayerState previousState
+	{
+		get 
+		{
+			return (PlayerState)previousStateID;
+		}
+	}
+	public PlayerState currentState
+	{
+		get
+		{
+			return (PlayerState)currentStateID;
+		}
+		private set 
+		{
+		}
+	}
+
+	public override void SetState (object state)
+	{
+		if(previousState == PlayerState.Die && !resetFlag)
+		{
+			currentState = PlayerState.Die;
+			return;
+		}
+		base.SetState(state);
+		if(onStateChange != null)
+		{
+			onStateChange((PlayerState)(int)state);
+		}
+	}
+
+	public void Reset()
+	{
+		resetFlag = true;
+	}
+}

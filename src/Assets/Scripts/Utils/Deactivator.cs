@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Garmerel.Utils {
+   public class Deactivator : MonoBehaviour {
+   
+      public void Perform(){
+         gameObject.SetActive(false);
+      }
+   
+   }
+}

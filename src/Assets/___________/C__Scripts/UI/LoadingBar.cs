@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class LoadingBar : MonoBehaviour 
+{
+    public void LoadStartScene()
+    {
+        SceneManager.instance.ShowStartScreen();
+    }
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class DistanceQuest : QuestLibItem
+{
+    [SerializeField]
+    public bool isSpecialEvent;
+}

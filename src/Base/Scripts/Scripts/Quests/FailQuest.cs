@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class FailQuest : QuestLibItem
+{
+    [SerializeField]
+    public ObstacleQuest.ObstacleType obstacleType;
+}

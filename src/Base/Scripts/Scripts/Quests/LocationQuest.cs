@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class LocationQuest : QuestLibItem
+{
+    [SerializeField]
+    public int locationID;
+}

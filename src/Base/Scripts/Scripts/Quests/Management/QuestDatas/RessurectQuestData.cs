@@ -1,0 +1,10 @@
+public class RessurectQuestData : QuestData 
+{
+	public RessurectQuest quest;
+
+	public RessurectQuestData(QuestLibItem quest)
+	{
+		this.quest = quest as RessurectQuest;
+		bQuest = this.quest;
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class RessurectQuest : QuestLibItem 
+{
+    [SerializeField]
+    public int count;
+}

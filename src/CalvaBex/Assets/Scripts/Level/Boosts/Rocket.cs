@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class Rocket : Boost
+{
+    protected override void OnTriggerEnter2D(Collider2D collider)
+    {
+        base.OnTriggerEnter2D(collider);
+
+        
+        if (collider.tag == "Player")
+        {
+            Player.Contollers.character.RocketMode();
+        }
+    }
+}

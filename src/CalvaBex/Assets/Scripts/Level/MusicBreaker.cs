@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class MusicBreaker : MonoBehaviour {
+    void Awake()
+    {
+        if (SettingsManager.GetSettingValue(SettingsManager.SETTINGS.musicEnabled) == "0")
+        {
+            Destroy(this.gameObject);
+        }
+    }
+}
