@@ -2,7 +2,6 @@ using UnityEngine;
 using Garmerel.UI;
 using System;
 using PFExtensions;
-using GameAnalyticsSDK;
 
 [Serializable]
 public class PanelPrefabs

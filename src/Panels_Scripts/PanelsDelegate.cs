@@ -1,7 +1,6 @@
 using UnityEngine;
 using PFExtensions;
 using Garmerel.UI;
-using GameAnalyticsSDK;
 
 [RequireComponent(typeof(PanelsData))]
 public class PanelsDelegate : MonoBehaviour

@@ -99,4 +99,10 @@ public class BoostStateController : StateController
 		float time = lastDuration - processTime;
 		StartCoroutine(PerformTransition(time, lastPerformState, runtimeAction, runtimeTimeOutAction));
 	}
+
+	// The power-up (bubble) state's efficiency at the user's level of the cabbage boost
+	public float GetPowerUpStateBoost()
+	{
+		return BoostLibrary.instance.GetItem(2).GetEfficiency(UserData.instance.boosts.GetCurrentLevel(2)).efficiency;
+	}
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Garmerel.UI;
-using Boomlagoon.JSON;
 using System;
 
 public class ConfirmWindow : Window

@@ -142,12 +142,12 @@ public class MenuUI : UIScene
 	{
 		Debug.Log("TryShowRateApp");
 		if (UserData.instance.lastShowRateApp == 0)
-			UserData.instance.lastShowRateApp = DorbeVans.DorbeVan.GetTimestamp();
+			UserData.instance.lastShowRateApp = PFExtensions.PFExtension.GetTimestamp();
 
-		int cTimestap = DorbeVans.DorbeVan.GetTimestamp() - UserData.instance.lastShowRateApp;
+		int cTimestap = PFExtensions.PFExtension.GetTimestamp() - UserData.instance.lastShowRateApp;
 		if (Controls.instance.needShowRate && !UserData.instance.isRated && cTimestap > Controls.instance.rateAppTimeout)
 		{
-			UserData.instance.lastShowRateApp = DorbeVans.DorbeVan.GetTimestamp();
+			UserData.instance.lastShowRateApp = PFExtensions.PFExtension.GetTimestamp();
 			WindowsDelegate.instance.ShowRate(() =>
 			{
 				callChain.ChainComplete();

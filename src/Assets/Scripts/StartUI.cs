@@ -87,7 +87,7 @@ public class StartUI : UIScene
 			list.Add(o);
 			var item = PlatformActionLibrary.instance.GetItem(7);
 
-			FB.AppRequest(LocaleManager.instance.GetItem(DorbeVans.DorbeVan.GetRandomElement(item.message)), null, list, null, null, string.Empty, string.Empty, null);
+			FB.AppRequest(LocaleManager.instance.GetItem(PFExtensions.PFExtension.GetRandomElement(item.message)), null, list, null, null, string.Empty, string.Empty, null);
 		}
 		else
 			WindowsDelegate.instance.ShowAlert(LocaleManager.instance.GetItem("alertInternetErrorTitle"), LocaleManager.instance.GetItem("alertInternetErrorText"));

@@ -1,10 +1,8 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Garmerel.ShadowsOfMorrow;
 using PFExtensions;
 using Garmerel.UI;
-using GameAnalyticsSDK;
 
 namespace Garmerel.UI
 {

@@ -88,7 +88,7 @@ public class LevelUI : UIScene
 	
 	private void CheckSaveWinConditions()
 	{
-		SaveButtons result = SaveButtons.Undefined;
+		SaveButtons result = SaveButtons.None;
 		
 		if (Player.Contollers.character.heartBuffAvailable && UserData.instance.buffs.GetCount(3) > 0)
 		{

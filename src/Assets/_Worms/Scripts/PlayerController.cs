@@ -2,7 +2,6 @@ using UnityEngine;
 using Garmerel;
 using Garmerel.Utils;
 using Garmerel.Inputs.Mobile;
-using Garmerel.Inputs.Desktop;
 using System.Collections;
 using System.Collections.Generic;
 

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using Garmerel.UI;
 using Garmerel.Server;
-using Garmerel.Server.Request;
+using static Garmerel.Server.Request;
 using Garmerel.Utils;
 using Newtonsoft.Json.Linq;
 

@@ -64,7 +64,7 @@ public class LocationLockInfoWindow : Window {
             if (count >= prevLib.unlockData.count)
                 WindowsDelegate.instance.ShowLocationInfo(prevLib.id, new int[] { 1, 5, 3, 2 });
             else
-                WindowsDelegate.instance.ShowLocationLockInfo(prevLib.id);
+                WindowsDelegate.instance.ShowLocationLockInfo(prevLib.id, null);
         });
         buyBtn.onClick.AddListener(delegate () {
             bool hasMoney = UserData.instance.money.TestCovers(locationLib.unlockPrice);

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using System;
 
 using Garmerel.Server;
-using Garmerel.Server.Request;
+using static Garmerel.Server.Request;
 using Newtonsoft.Json.Linq;
 
 public class LoadScene : MonoBehaviour

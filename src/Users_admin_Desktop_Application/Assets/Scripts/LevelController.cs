@@ -338,7 +338,7 @@ public class LevelController : MonoBehaviour
     }
 
     public void SetPause(bool isStopMusic = true) {
-        if (Player.Contollers.boost.currentState != BoostStateController.StateType.PowerUp) {
+        if (Player.Contollers.boost.currentState != BoostState.PowerUp) {
             Player.Contollers.boost.StopCurrentTransitions();
         }
         if (isGateStage) {
@@ -357,7 +357,7 @@ public class LevelController : MonoBehaviour
     }
 
     public void ResumeGame(bool isResumeMusic = true, bool resetCounter = false, bool resetTransition = false) {
-          if (Player.Contollers.boost.currentState != BoostStateController.StateType.PowerUp && resetTransition) {
+          if (Player.Contollers.boost.currentState != BoostState.PowerUp && resetTransition) {
               Debug.Log("RESET TRANSITION");
            
               Player.Contollers.boost.ResetMainTransition();

@@ -13,7 +13,7 @@ using Garmerel.UI;
 using Garmerel.Utils;
 using Garmerel.Server;
 
-using DorbeVans;
+using PFExtensions;
 
 public class ResultPanel : Window 
 {

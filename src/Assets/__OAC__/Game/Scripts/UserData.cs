@@ -182,6 +182,10 @@ public class PlayerMoneyData{
     }
 
     public void Load(JToken source){
+        LoadFromSave(source);
+        if(onMoneyChange != null){
+            onMoneyChange();
+        }
     }
     public void LoadFromSave(JToken source){
         var data = JObject.Parse(source.ToString());
@@ -292,6 +296,13 @@ public class PlayerSkinsData{
         return new List<int>(skins);
     }
 
+    public void LoadFromSave(JToken source){
+        var data = JObject.Parse(source.ToString());
+        foreach(var id in (JArray)data["ids"]){
+            AddNewSkin((int)id);
+        }
+        currentSkin = (int)data["current"];
+    }
 
     public JObject ToJson(){
         JObject data = new JObject();
@@ -417,7 +428,28 @@ public class UserData {
         ParseData(data);
     }
 
-    public void LoadFromServer(JToken data){ }
+    public void LoadFromServer(JToken data){
+        if (data == null || !data.HasValues) {
+            return;
+        }
+        if (data["currency"] != null) {
+            money.Load(data["currency"]);
+        }
+        if (data["boost"] != null) {
+            boosts.LoadFromSave(data["boost"]);
+        }
+        if (data["buff"] != null) {
+            buffs.LoadFromSave(data["buff"]);
+        }
+        if (data["skin"] != null) {
+            skins.LoadFromSave(data["skin"]);
+        }
+        if (data["location"] != null) {
+            foreach (var r in data["location"]) {
+                locations.SetRecord((int)r["id"], (int)r["score"]);
+            }
+        }
+    }
 
     private void ParseData(JObject data){
         money.LoadFromSave(data["money"]);
@@ -485,7 +517,12 @@ public class UserData {
         var idStr       = SettingsManager.GetSettingValue(SettingsManager.SETTINGS.id);
         return PlayerPrefs.HasKey(platformStr+"_"+idStr);
     }
-    private void Clean(){  }
+    private void Clean(){
+        var onMoneyChange = money.onMoneyChange;
+        isInit = false;
+        Init();
+        money.onMoneyChange = onMoneyChange;
+    }
 
     static JObject GetSave(string platform,string id){
         if(!PlayerPrefs.HasKey(platform+"_"+id)){
@@ -551,6 +588,16 @@ public class UserData {
         }
 
         return nd.ToString();
+    }
+
+    public static string SkinForSync(string platform,string id){
+        var save = GetSave(platform,id);
+
+        if(save == null){
+            return string.Empty;
+        }
+
+        return save["skins"].ToString();
     }
 
     public static string LocationForSync(string platform,string id){

@@ -181,7 +181,7 @@ public class LocationButton : MonoBehaviour
         {
             bundleText . text = "0%" ;
 			
-            Dictionary < int , string > cell = Constants . CELL . FindKV ( levelID ) ;
+            Dictionary < int , string > cell = Garmerel . Constants . CELL . FindKV ( levelID ) ;
 
             foreach ( KeyValuePair < int , string > kv in cell )
             {

@@ -46,7 +46,31 @@ public enum AudioClips
     Water,
 	SpecialBirdCreating,
 	SpecialBirdFly,
-	SpecialBirdGrab
+	SpecialBirdGrab,
+    MenuMusic,
+    BankButton,
+    ShopButton,
+    ShopBuy,
+    OpenLocation,
+    RamBubble,
+    PauseWindow,
+    FailWindow,
+    ChangeWindow,
+    ButtonClick,
+    Jump,
+    Dodge,
+    Crash,
+    PitFall,
+    Bucket,
+    Chicken,
+    Duck,
+    Farmer,
+    House,
+    Leaves,
+    Pig,
+    Stone,
+    Wood,
+    Tractor
 }
 public class AudioManager : MonoBehaviour 
 {

@@ -292,7 +292,7 @@ using System.Collections;using System;public class Obstacle : Cell
     switch(audioSources)
     {
       case AudioSources.Bucket:     AudioManager.instance.PlaySound(AudioClips.Bucket); break;
-      case AudioSources.Chiken:     AudioManager.instance.PlaySound(AudioClips.Chiсken); break;
+      case AudioSources.Chiken:     AudioManager.instance.PlaySound(AudioClips.Chicken); break;
       case AudioSources.Duck:       AudioManager.instance.PlaySound(AudioClips.Duck); break;
       case AudioSources.Farmer:     AudioManager.instance.PlaySound(AudioClips.Farmer); break;
       case AudioSources.House:      AudioManager.instance.PlaySound(AudioClips.House); break;

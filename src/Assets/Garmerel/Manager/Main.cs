@@ -1,0 +1,15 @@
+using UnityEngine;
+
+// Lives through every scene: the server's requests run on it
+public class Main : MonoBehaviour
+{
+	public static Main instance;
+
+	public static string leaderbordID = "YOUR_LEADERBOARD_ID";
+
+	private void Awake()
+	{
+		instance = this;
+		DontDestroyOnLoad(gameObject);
+	}
+}

@@ -1,0 +1,9 @@
+public enum BoostState
+{
+	Empty,
+	InBubble,
+	OnRocket,
+	WithMagnet,
+	InShield,
+	PowerUp
+}

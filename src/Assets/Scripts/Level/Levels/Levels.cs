@@ -1,0 +1,6 @@
+// Location ids
+public enum Levels
+{
+	Paris = 1,
+	Mesozoic = 2
+}

@@ -1,0 +1,8 @@
+public enum PlayerState
+{
+	Run,
+	Jump,
+	Kick,
+	FallDownKick,
+	Die
+}

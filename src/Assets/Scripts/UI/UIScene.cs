@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Garmerel.UI
+{
+	// The UI of a scene: start screen, main menu, level
+	public abstract class UIScene : MonoBehaviour
+	{
+	}
+}

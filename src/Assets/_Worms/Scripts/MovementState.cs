@@ -1,0 +1,6 @@
+public enum MovementState
+{
+	Null,
+	Left,
+	Right
+}

@@ -1,0 +1,6 @@
+public enum Currency
+{
+	Diamonds,
+	Moneys,
+	Coins = Diamonds
+}

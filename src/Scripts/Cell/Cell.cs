@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// A track cell: obstacle or pick-up, by its library id
+public class Cell : MonoBehaviour
+{
+	public int id;
+}

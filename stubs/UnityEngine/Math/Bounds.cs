@@ -1,0 +1,20 @@
+// Stands in for the Unity engine's Bounds.
+using Newtonsoft.Json;
+
+namespace UnityEngine
+{
+	public struct Bounds
+	{
+		public Vector3 center;
+		public Vector3 extents;
+
+		public Bounds(Vector3 center, Vector3 size)
+		{
+			this.center = center;
+			extents = size * 0.5f;
+		}
+
+		[JsonIgnore]
+		public Vector3 size { get { return extents * 2f; } }
+	}
+}
