@@ -64,10 +64,12 @@ namespace UnityEngine
 			}
 		}
 
+		// Loads a scene as Unity does; OnLevelWasLoaded is sent for every scene but the first.
 		public static void LoadScene(string name)
 		{
 			foreach (GameObject go in SceneObjects().Where(go => go.transform.parent == null && !go.keepOnLoad))
 				DestroyObject(go);
+			bool first = CurrentScene == null;
 			CurrentScene = name;
 			loadingScene = true;
 			try
@@ -82,6 +84,8 @@ namespace UnityEngine
 			pendingAwake.Clear();
 			foreach (Component component in awake)
 				Awaken(component);
+			if (first)
+				return;
 			int index = Array.IndexOf(SceneNames, name);
 			foreach (GameObject go in SceneObjects().Where(go => go.activeInHierarchy))
 				foreach (Component component in go.components.OfType<MonoBehaviour>().ToList())
@@ -457,14 +461,14 @@ namespace UnityEngine
 			return scheduled.Any(s => ReferenceEquals(s.owner, owner) && s.name == name);
 		}
 
-		static bool IsSerialized(FieldInfo field)
+		internal static bool IsSerialized(FieldInfo field)
 		{
-			if (field.IsStatic || field.IsInitOnly || field.IsNotSerialized || typeof(Delegate).IsAssignableFrom(field.FieldType))
+			if (field.IsStatic || field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(field.FieldType))
 				return false;
 			return field.IsPublic || field.IsDefined(typeof(SerializeField), true);
 		}
 
-		static IEnumerable<FieldInfo> SerializedFields(Type type, bool engineType)
+		internal static IEnumerable<FieldInfo> SerializedFields(Type type, bool engineType)
 		{
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -474,7 +478,8 @@ namespace UnityEngine
 		}
 
 		// A null serialized field of a component or GameObject type is wired to the child of that name, made blank
-		// where there is none; null strings, arrays, lists and serializable classes are made empty, as a scene holds them.
+		// where there is none (a game script's field, such as Window.superView, stays null then: it refers to another
+		// object, not a part); null strings, arrays, lists and serializable classes are made empty, as a scene holds them.
 		static void Wire(Component component)
 		{
 			if (component.GetType().Assembly == typeof(Engine).Assembly)
@@ -487,6 +492,8 @@ namespace UnityEngine
 				if (type == typeof(GameObject) || (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract))
 				{
 					Transform found = FindDescendant(component.transform, field.Name);
+					if (found == null && type != typeof(GameObject) && type.Assembly != typeof(Engine).Assembly)
+						continue;
 					if (found == null)
 					{
 						bool rect = component.transform is RectTransform || type == typeof(RectTransform);
@@ -604,7 +611,7 @@ namespace UnityEngine
 		}
 
 		// The field types Unity serializes.
-		static bool CanSerialize(Type type)
+		internal static bool CanSerialize(Type type)
 		{
 			if (type.IsPrimitive || type.IsEnum || type == typeof(string) || typeof(Object).IsAssignableFrom(type) || type.Namespace == "UnityEngine.Events")
 				return true;

@@ -1,5 +1,7 @@
-// Stands in for the Unity engine's Android bridge (AndroidJavaObject, AndroidJavaClass): no device in the engine stand-in yet.
+// Stands in for the Unity engine's Android bridge (AndroidJavaObject, AndroidJavaClass): a plain device whose static
+// answers (by method or field name) the host sets; a name it did not set answers its type's default.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -7,6 +9,15 @@ namespace UnityEngine
 
 	public class AndroidJavaObject : IDisposable
 	{
+		// The device's answers, by method or field name.
+		public static readonly Dictionary<string, object> answers = new Dictionary<string, object>();
+
+		static T Answer<T>(string name)
+		{
+			object value;
+			return answers.TryGetValue(name, out value) ? (T)value : default(T);
+		}
+
 		public void Call(string methodName, params object[] args)
 		{
 			throw new NotSupportedException("AndroidJavaObject.Call: no device in the engine stand-in yet");
@@ -19,12 +30,12 @@ namespace UnityEngine
 
 		public T CallStatic<T>(string methodName, params object[] args)
 		{
-			throw new NotSupportedException("AndroidJavaObject.CallStatic: no device in the engine stand-in yet");
+			return Answer<T>(methodName);
 		}
 
 		public T GetStatic<T>(string fieldName)
 		{
-			throw new NotSupportedException("AndroidJavaObject.GetStatic: no device in the engine stand-in yet");
+			return Answer<T>(fieldName);
 		}
 
 		public void Dispose()
@@ -36,7 +47,6 @@ namespace UnityEngine
 	{
 		public AndroidJavaClass(string className)
 		{
-			throw new NotSupportedException("AndroidJavaClass: no device in the engine stand-in yet");
 		}
 	}
 }

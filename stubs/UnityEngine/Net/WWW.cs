@@ -1,24 +1,118 @@
-// Stands in for the Unity engine's WWW: downloads are not in the engine stand-in yet.
+// Stands in for the Unity engine's WWW: file paths, file:// and http(s):// URLs (through the machine's proxy
+// settings, http_proxy/https_proxy, and its certificate authorities, SSL_CERT_FILE), and the bundle cache.
 using System;
+using System.IO;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public class WWW : IDisposable
+	public class WWW : CustomYieldInstruction, IDisposable
 	{
-		public WWW(string url)
+		static readonly HttpClient client = new HttpClient();
+
+		readonly Task<byte[]> download;
+		AssetBundle bundle;
+		Texture2D image;
+
+		public WWW(string url) : this(url, null)
 		{
-			throw new NotSupportedException("WWW: downloads are not in the engine stand-in yet");
+		}
+
+		WWW(string url, string cacheFile)
+		{
+			this.url = url;
+			if (cacheFile != null && File.Exists(cacheFile))
+				download = Task.FromResult(File.ReadAllBytes(cacheFile));
+			else if (url.StartsWith("http://") || url.StartsWith("https://"))
+				download = client.GetByteArrayAsync(url);
+			else
+				download = ReadFile(url);
+			if (cacheFile != null)
+				download = download.ContinueWith(t =>
+				{
+					Directory.CreateDirectory(Path.GetDirectoryName(cacheFile));
+					File.WriteAllBytes(cacheFile, t.Result);
+					return t.Result;
+				});
+		}
+
+		static Task<byte[]> ReadFile(string url)
+		{
+			string path = url.StartsWith("file://") ? url.Substring("file://".Length) : url;
+			try
+			{
+				return Task.FromResult(File.ReadAllBytes(path.StartsWith("//") ? path.Substring(1) : path));
+			}
+			catch (Exception e)
+			{
+				return Task.FromException<byte[]>(e);
+			}
 		}
 
 		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc)
 		{
-			throw new NotSupportedException("WWW.LoadFromCacheOrDownload: the bundle cache is not in the engine stand-in yet");
+			return new WWW(url, Caching.FileFor(url, version));
 		}
 
-		public string error { get; private set; }
-		public byte[] bytes { get; private set; }
-		public Texture2D texture { get; private set; }
-		public AssetBundle assetBundle { get; private set; }
+		public string url { get; private set; }
+
+		public bool isDone
+		{
+			get { return download.IsCompleted; }
+		}
+
+		public override bool keepWaiting
+		{
+			get { return !isDone; }
+		}
+
+		public float progress
+		{
+			get { return isDone ? 1f : 0f; }
+		}
+
+		public string error
+		{
+			get
+			{
+				if (!isDone || download.Status == TaskStatus.RanToCompletion)
+					return null;
+				return download.Exception.GetBaseException().Message;
+			}
+		}
+
+		public byte[] bytes
+		{
+			get { return isDone && error == null ? download.Result : new byte[0]; }
+		}
+
+		public string text
+		{
+			get { return Encoding.UTF8.GetString(bytes); }
+		}
+
+		// Pictures are blank here: a texture named after the URL.
+		public Texture2D texture
+		{
+			get
+			{
+				if (image == null)
+					image = new Texture2D(2, 2) { name = Path.GetFileNameWithoutExtension(url) };
+				return image;
+			}
+		}
+
+		public AssetBundle assetBundle
+		{
+			get
+			{
+				if (bundle == null && error == null && isDone)
+					bundle = AssetBundle.FromBytes(bytes);
+				return bundle;
+			}
+		}
 
 		public void Dispose()
 		{
