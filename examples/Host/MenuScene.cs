@@ -7,21 +7,21 @@ public static class MenuScene
 {
 	public static void Build()
 	{
-		Scenes.MainCamera();
+		SceneBuilder.MainCamera();
 
-		GameObject canvas = Scenes.Canvas();
+		GameObject canvas = SceneBuilder.Canvas();
 		MenuUI menu = canvas.AddComponent<MenuUI>();
-		Scenes.UI("coinsText", Scenes.UI("bankCoinsBtn", canvas.transform, typeof(Image), typeof(Button)).transform, typeof(Text));
-		Scenes.UI("bucksText", Scenes.UI("bankMoneysBtn", canvas.transform, typeof(Image), typeof(Button)).transform, typeof(Text));
-		Scenes.UI("ScrollablePanelParent", canvas.transform);
+		SceneBuilder.UI("coinsText", SceneBuilder.UI("bankCoinsBtn", canvas.transform, typeof(Image), typeof(Button)).transform, typeof(Text));
+		SceneBuilder.UI("bucksText", SceneBuilder.UI("bankMoneysBtn", canvas.transform, typeof(Image), typeof(Button)).transform, typeof(Text));
+		SceneBuilder.UI("ScrollablePanelParent", canvas.transform);
 
-		GameObject bottom = Scenes.UI("BottomPanel", canvas.transform, typeof(Animator));
-		bottom.GetComponent<Animator>().runtimeAnimatorController = Scenes.Controller(Scenes.Clip("SwichToMain", 0.3f, WrapMode.Once), Scenes.Clip("SwichToShop", 0.3f, WrapMode.Once));
-		Scenes.Set(menu, "bottomPanelAnimator", bottom.GetComponent<Animator>());
+		GameObject bottom = SceneBuilder.UI("BottomPanel", canvas.transform, typeof(Animator));
+		bottom.GetComponent<Animator>().runtimeAnimatorController = SceneBuilder.Controller(SceneBuilder.Clip("SwichToMain", 0.3f, WrapMode.Once), SceneBuilder.Clip("SwichToShop", 0.3f, WrapMode.Once));
+		SceneBuilder.Set(menu, "bottomPanelAnimator", bottom.GetComponent<Animator>());
 		foreach (string name in new[] { "questsBtn", "shopBtn", "topListBtn", "settingsBtn" })
-			Scenes.UI(name, bottom.transform, typeof(Image), typeof(Button));
+			SceneBuilder.UI(name, bottom.transform, typeof(Image), typeof(Button));
 		foreach (string name in new[] { "boostsBtn", "appearanceBtn", "skillsBtn" })
-			Scenes.UI(name, bottom.transform, typeof(Image), typeof(Button), typeof(Animator), typeof(MenuButton));
+			SceneBuilder.UI(name, bottom.transform, typeof(Image), typeof(Button), typeof(Animator), typeof(MenuButton));
 
 		Prefabs.AddDelegates(canvas);
 	}

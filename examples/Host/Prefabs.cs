@@ -55,7 +55,7 @@ public static class Prefabs
 	static PanelPrefabs Panels(GameObject questItem)
 	{
 		GameObject locations = PanelRoot(typeof(LocationsPanel), Location(), true);
-		Scenes.Set(locations.GetComponent<LocationsPanel>(), "buttonObject", locations.GetComponent<Panel>().itemPrefab);
+		SceneBuilder.Set(locations.GetComponent<LocationsPanel>(), "buttonObject", locations.GetComponent<Panel>().itemPrefab);
 
 		GameObject quests = PanelRoot(typeof(QuestsPanel), questItem, false);
 		Label(Child(quests, "Award"), "awardCount");
@@ -165,7 +165,7 @@ public static class Prefabs
 		GameObject timer = Child(go, "Timer", typeof(Image), typeof(TimerFilled));
 		Label(timer, "Text");
 		timer.GetComponent<TimerFilled>().saveWindow = go.GetComponent<SaveWindow>();
-		Animate(timer, Scenes.Clip("Timer", 10f, WrapMode.Once, "DismissOnTimer"));
+		Animate(timer, SceneBuilder.Clip("Timer", 10f, WrapMode.Once, "DismissOnTimer"));
 		return go.transform;
 	}
 
@@ -183,7 +183,7 @@ public static class Prefabs
 	{
 		GameObject go = Root(typeof(BubbleInfo), typeof(DestroyAfter));
 		go.name = name;
-		Animate(go, Scenes.Clip("ShowLeft", 1f, WrapMode.Once), Scenes.Clip("ShowRight", 1f, WrapMode.Once));
+		Animate(go, SceneBuilder.Clip("ShowLeft", 1f, WrapMode.Once), SceneBuilder.Clip("ShowRight", 1f, WrapMode.Once));
 		return go.transform;
 	}
 
@@ -206,7 +206,7 @@ public static class Prefabs
 	static GameObject PanelRoot(Type type, GameObject item, bool scrollable)
 	{
 		GameObject go = Root(type);
-		Animate(go, Scenes.Clip("ShowPanel", 0.3f, WrapMode.Once), Scenes.Clip("HidePanel", 0.3f, WrapMode.Once, "DestroyPanel"));
+		Animate(go, SceneBuilder.Clip("ShowPanel", 0.3f, WrapMode.Once), SceneBuilder.Clip("HidePanel", 0.3f, WrapMode.Once, "DestroyPanel"));
 		Panel panel = go.GetComponent<Panel>();
 		panel.itemPrefab = item;
 		panel.isScrollable = scrollable;
@@ -247,21 +247,21 @@ public static class Prefabs
 		Sprite[] images = new Sprite[5];
 		for (int i = 0; i < images.Length; i++)
 			images[i] = Resources.Load<Sprite>("Icons/Bank/" + art + (i + 1));
-		Scenes.Set(go.GetComponent(type), "images", images);
+		SceneBuilder.Set(go.GetComponent(type), "images", images);
 		return go;
 	}
 
 	// A prefab's root, named as its component.
 	static GameObject Root(Type type, params Type[] components)
 	{
-		GameObject go = Scenes.UI(type.Name, null, components);
+		GameObject go = SceneBuilder.UI(type.Name, null, components);
 		go.AddComponent(type);
 		return go;
 	}
 
 	static GameObject Child(GameObject parent, string name, params Type[] components)
 	{
-		return Scenes.UI(name, parent.transform, components);
+		return SceneBuilder.UI(name, parent.transform, components);
 	}
 
 	static Text Label(GameObject parent, string name)
@@ -282,6 +282,6 @@ public static class Prefabs
 
 	static void Animate(GameObject go, params AnimationClip[] clips)
 	{
-		go.AddComponent<Animator>().runtimeAnimatorController = Scenes.Controller(clips);
+		go.AddComponent<Animator>().runtimeAnimatorController = SceneBuilder.Controller(clips);
 	}
 }

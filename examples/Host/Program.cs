@@ -35,8 +35,19 @@ public static class Program
 			return 0;
 		}
 
+		// The device the game runs on: its build, Android level, memory and network.
+		var activity = new AndroidJavaObject();
+		AndroidJavaObject.answers["currentActivity"] = activity;
+		AndroidJavaObject.answers["getWindow"] = activity;
+		AndroidJavaObject.answers["getDecorView"] = activity;
+		AndroidJavaObject.answers["GetBundleVersion"] = "1.0";
+		AndroidJavaObject.answers["APIVersion"] = 19;
+		AndroidJavaObject.answers["UsedRamMemory"] = (Environment.WorkingSet >> 20) + " MB";
+		AndroidJavaObject.answers["NetworkType"] = 0;
+		AndroidJavaObject.answers["isWifiConnected"] = true;
+
 		Engine.SceneNames = new[] { "Boot", "StartScene", "MainMenuScene", "LevelScene" };
-		Engine.SceneBuilder = Scenes.Build;
+		Engine.SceneBuilder = SceneBuilder.Build;
 		Engine.LoadScene("Boot");
 
 		new Thread(() =>

@@ -102,9 +102,9 @@ public static class Proxy
 					Write(stream, reply);
 				}
 			}
-			catch (Exception e) when (e is IOException || e is System.Security.Authentication.AuthenticationException)
+			catch (Exception e)
 			{
-				Console.WriteLine("connection closed: " + e.Message);
+				Console.WriteLine("connection dropped: " + e.Message);
 			}
 		}
 	}

@@ -32,6 +32,8 @@ namespace UnityEngine
 		public static Action<string> SceneBuilder;
 		// The scenes of the build, in order: Application.LoadLevel(int) and loadedLevel use these indices.
 		public static string[] SceneNames = new string[0];
+		// The project's script execution order: scripts named here run before (negative) or after the others (0).
+		public static readonly Dictionary<Type, int> ExecutionOrder = new Dictionary<Type, int>();
 		// Length of one frame in seconds.
 		public static float FrameTime = 1f / 30f;
 		// Exceptions thrown by the game's message methods, logged as Unity does and kept here.
@@ -80,7 +82,7 @@ namespace UnityEngine
 			{
 				loadingScene = false;
 			}
-			var awake = pendingAwake.ToList();
+			var awake = pendingAwake.OrderBy(Order).ToList();
 			pendingAwake.Clear();
 			foreach (Component component in awake)
 				Awaken(component);
@@ -159,6 +161,12 @@ namespace UnityEngine
 			Time.fixedTime = 0f;
 		}
 
+		static int Order(Component component)
+		{
+			int order;
+			return ExecutionOrder.TryGetValue(component.GetType(), out order) ? order : 0;
+		}
+
 		static List<Component> LiveComponents()
 		{
 			var live = new List<Component>();
@@ -170,7 +178,7 @@ namespace UnityEngine
 
 		static void Broadcast(string message)
 		{
-			foreach (Component component in LiveComponents())
+			foreach (Component component in LiveComponents().OrderBy(Order))
 				if (component is MonoBehaviour && component.started && !component.destroyed && ((Behaviour)component).isActiveAndEnabled)
 					Call(component, message, null);
 		}
@@ -179,7 +187,7 @@ namespace UnityEngine
 		{
 			while (true)
 			{
-				var ready = pendingStart.Where(c => !c.destroyed && ((Behaviour)c).isActiveAndEnabled).ToList();
+				var ready = pendingStart.Where(c => !c.destroyed && ((Behaviour)c).isActiveAndEnabled).OrderBy(Order).ToList();
 				if (ready.Count == 0)
 					break;
 				foreach (Component component in ready)

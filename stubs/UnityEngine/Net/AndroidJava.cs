@@ -1,7 +1,9 @@
-// Stands in for the Unity engine's Android bridge (AndroidJavaObject, AndroidJavaClass): a plain device whose static
-// answers (by method or field name) the host sets; a name it did not set answers its type's default.
+// Stands in for the Unity engine's Android bridge (AndroidJavaObject, AndroidJavaClass): a plain device whose
+// answers, by method or field name, the host sets; a name it was not given is not supported. Void calls are
+// recorded, and a runnable handed to one is run, as the device's UI thread would.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -11,21 +13,26 @@ namespace UnityEngine
 	{
 		// The device's answers, by method or field name.
 		public static readonly Dictionary<string, object> answers = new Dictionary<string, object>();
+		public static readonly List<string> calls = new List<string>();
 
 		static T Answer<T>(string name)
 		{
 			object value;
-			return answers.TryGetValue(name, out value) ? (T)value : default(T);
+			if (!answers.TryGetValue(name, out value))
+				throw new NotSupportedException("The device stand-in has no answer for " + name);
+			return (T)value;
 		}
 
 		public void Call(string methodName, params object[] args)
 		{
-			throw new NotSupportedException("AndroidJavaObject.Call: no device in the engine stand-in yet");
+			calls.Add(methodName);
+			foreach (AndroidJavaRunnable runnable in args.OfType<AndroidJavaRunnable>())
+				runnable();
 		}
 
 		public T Call<T>(string methodName, params object[] args)
 		{
-			throw new NotSupportedException("AndroidJavaObject.Call: no device in the engine stand-in yet");
+			return Answer<T>(methodName);
 		}
 
 		public T CallStatic<T>(string methodName, params object[] args)

@@ -1,5 +1,8 @@
-// Stands in for the Unity engine's Social and UnityEngine.SocialPlatforms (Google Play Games): not in the engine stand-in yet.
+// Stands in for the Unity engine's Social and UnityEngine.SocialPlatforms (Google Play Games): the local user
+// authenticates at once, reported scores are kept per board, and the leaderboard UI prints them.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms
@@ -15,19 +18,40 @@ namespace UnityEngine
 {
 	public static class Social
 	{
+		class LocalUser : ILocalUser
+		{
+			public bool authenticated { get; private set; }
+
+			public void Authenticate(Action<bool> callback)
+			{
+				authenticated = true;
+				callback(true);
+			}
+		}
+
+		static readonly LocalUser user = new LocalUser();
+		public static readonly Dictionary<string, List<long>> scores = new Dictionary<string, List<long>>();
+
 		public static ILocalUser localUser
 		{
-			get { throw new NotSupportedException("Social.localUser: the games service is not in the engine stand-in yet"); }
+			get { return user; }
 		}
 
 		public static void ReportScore(long score, string board, Action<bool> callback)
 		{
-			throw new NotSupportedException("Social.ReportScore: the games service is not in the engine stand-in yet");
+			if (!scores.ContainsKey(board))
+				scores[board] = new List<long>();
+			scores[board].Add(score);
+			if (callback != null)
+				callback(true);
 		}
 
 		public static void ShowLeaderboardUI()
 		{
-			throw new NotSupportedException("Social.ShowLeaderboardUI: the games service is not in the engine stand-in yet");
+			foreach (var board in scores)
+				Debug.Log("Leaderboard " + board.Key + ": " + string.Join(", ", board.Value.OrderByDescending(s => s)));
+			if (scores.Count == 0)
+				Debug.Log("Leaderboard: no scores");
 		}
 	}
 }

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 // The game's scenes as their scene files hold them: each object with the game's components and what the inspector sets.
 // Fields left out are wired by name to the object's children, as the engine does for a scene.
-public static class Scenes
+public static class SceneBuilder
 {
 	public static void Build(string scene)
 	{
