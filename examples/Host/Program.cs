@@ -35,20 +35,7 @@ public static class Program
 			return 0;
 		}
 
-		// The device the game runs on: its build, Android level, memory and network.
-		var activity = new AndroidJavaObject();
-		AndroidJavaObject.answers["currentActivity"] = activity;
-		AndroidJavaObject.answers["getWindow"] = activity;
-		AndroidJavaObject.answers["getDecorView"] = activity;
-		AndroidJavaObject.answers["GetBundleVersion"] = "1.0";
-		AndroidJavaObject.answers["APIVersion"] = 19;
-		AndroidJavaObject.answers["UsedRamMemory"] = (Environment.WorkingSet >> 20) + " MB";
-		AndroidJavaObject.answers["NetworkType"] = 0;
-		AndroidJavaObject.answers["isWifiConnected"] = true;
-
-		Engine.SceneNames = new[] { "Boot", "StartScene", "MainMenuScene", "LevelScene" };
-		Engine.SceneBuilder = SceneBuilder.Build;
-		Engine.LoadScene("Boot");
+		Start();
 
 		new Thread(() =>
 		{
@@ -84,6 +71,25 @@ public static class Program
 			else
 				next = clock.Elapsed.TotalSeconds;
 		}
+	}
+
+	// The player's start on its device: the build's scenes, then the first scene.
+	public static void Start()
+	{
+		// The device the game runs on: its build, Android level, memory and network.
+		var activity = new AndroidJavaObject();
+		AndroidJavaObject.answers["currentActivity"] = activity;
+		AndroidJavaObject.answers["getWindow"] = activity;
+		AndroidJavaObject.answers["getDecorView"] = activity;
+		AndroidJavaObject.answers["GetBundleVersion"] = "1.0";
+		AndroidJavaObject.answers["APIVersion"] = 19;
+		AndroidJavaObject.answers["UsedRamMemory"] = (Environment.WorkingSet >> 20) + " MB";
+		AndroidJavaObject.answers["NetworkType"] = 0;
+		AndroidJavaObject.answers["isWifiConnected"] = true;
+
+		Engine.SceneNames = new[] { "Boot", "StartScene", "MainMenuScene", "LevelScene" };
+		Engine.SceneBuilder = SceneBuilder.Build;
+		Engine.LoadScene("Boot");
 	}
 
 	static void Command(string line)
