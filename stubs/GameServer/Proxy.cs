@@ -22,7 +22,10 @@ public static class Proxy
 	public static void Main(string[] args)
 	{
 		Server.Open(args[1]);
-		authority = MakeCertificate("Game server stand-in CA", null);
+		// The authority is kept in the data folder, so a restarted server is trusted as before.
+		string keep = Path.Combine(Server.data, "ca.pfx");
+		authority = File.Exists(keep) ? X509CertificateLoader.LoadPkcs12FromFile(keep, null) : MakeCertificate("Game server stand-in CA", null);
+		File.WriteAllBytes(keep, authority.Export(X509ContentType.Pkcs12));
 		File.WriteAllText(Path.Combine(Server.data, "ca.crt"), authority.ExportCertificatePem());
 
 		TcpListener listener = new TcpListener(IPAddress.Loopback, int.Parse(args[0]));

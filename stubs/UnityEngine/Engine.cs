@@ -99,7 +99,8 @@ namespace UnityEngine
 			pendingScene = name;
 		}
 
-		// Runs one frame: starts, fixed updates, updates, invokes, coroutines, engine components, late updates.
+		// Runs one frame: starts, fixed updates each with its physics step, updates, invokes, coroutines, engine components,
+		// late updates, then the renderers' visibility.
 		public static void Step()
 		{
 			FrameCount++;
@@ -116,6 +117,7 @@ namespace UnityEngine
 			{
 				Time.fixedTime += Time.fixedDeltaTime;
 				Broadcast("FixedUpdate");
+				Physics2D.Step();
 			}
 			Broadcast("Update");
 			foreach (Scheduled item in scheduled.Where(s => s.time <= Time.time).OrderBy(s => s.time).ToList())
@@ -132,6 +134,7 @@ namespace UnityEngine
 				if (!(component is MonoBehaviour))
 					Guard(component.EngineUpdate);
 			Broadcast("LateUpdate");
+			Renderer.UpdateVisibility();
 			Input.NextFrame();
 		}
 

@@ -27,5 +27,13 @@ namespace UnityEngine
 			float y = (position.y / Screen.height * 2f - 1f) * orthographicSize;
 			return new Vector3(eye.x + x, eye.y + y, eye.z + position.z);
 		}
+
+		// Whether world bounds meet the view: half height orthographicSize about the camera's position, half width by the screen's aspect.
+		internal bool Sees(Bounds bounds)
+		{
+			Vector3 eye = transform.position;
+			float halfWidth = orthographicSize * Screen.width / Screen.height;
+			return Mathf.Abs(bounds.center.x - eye.x) < halfWidth + bounds.extents.x && Mathf.Abs(bounds.center.y - eye.y) < orthographicSize + bounds.extents.y;
+		}
 	}
 }

@@ -1,0 +1,137 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The jobs that talk to the game server stand-in, and what the code does when it can't.
+	public class OnlineTests
+	{
+		static void SignIn()
+		{
+			TestGame.Boot(online: true);
+			TestGame.Click("socialBtn");
+			TestGame.RunUntil(() => Engine.CurrentScene == "MainMenuScene");
+		}
+
+		[Fact]
+		public void TheBootUpdatesTheLibraryAndTheMenuShowsTheNews()
+		{
+			TestGame.Boot(online: true);
+			Assert.Equal("2", SettingsManager.GetSettingValue(SettingsManager.SETTINGS.libraryVersion));
+
+			TestGame.Click("playBtn");
+			Assert.NotNull(TestGame.Find("NewsWindow(Clone)"));
+		}
+
+		[Fact]
+		public void SignInLogsInTheTestAccountAndSyncsWithItsFriends()
+		{
+			SignIn();
+
+			Assert.Equal("fb", SettingsManager.GetSettingValue(SettingsManager.SETTINGS.platform));
+			Assert.Equal("100001", SettingsManager.GetSettingValue(SettingsManager.SETTINGS.id));
+			Assert.Equal("Alex", UserData.instance.firstName);
+			Assert.Equal(new[] { "100002", "100003", "100004" }, FriendsManager.GetFriedsIDs().Select(id => id.ToString()).ToArray());
+			Assert.True(SettingsManager.isAuthorized);
+		}
+
+		[Fact]
+		public void TheLocationInfoListsTheFriendsTop()
+		{
+			SignIn();
+			WindowsDelegate.instance.ShowLocationInfo(1, new[] { 1, 5, 3, 2 });
+			TestGame.Click("LocationInfoWindow(Clone)/topBtn");
+			Engine.Run(2f);
+
+			Assert.Contains(UnityEngine.Object.FindObjectsOfType<Text>(), t => t.text == "1500");
+		}
+
+		[Fact]
+		public void TheLibraryLoadsFromTheServersJsonThroughARedirect()
+		{
+			TestGame.Boot(online: true);
+			bool loaded = false;
+			LibraryManager.instance.UpdateLibraryFromJSON(() => loaded = true);
+
+			Assert.True(loaded);
+			Assert.Equal(2, LocationLibrary.instance.items.Count);
+			Assert.Equal("Loading...", LocaleManager.instance.GetItem("loadingTitle"));
+		}
+
+		[Fact]
+		public void TheCoinBankListsItsPacksAndABuyStaysUnpaid()
+		{
+			TestGame.Boot();
+			TestGame.Click("playBtn");
+			TestGame.Click("bankCoinsBtn");
+			BankCoinItem[] packs = UnityEngine.Object.FindObjectsOfType<BankCoinItem>();
+			Assert.Equal(BankLibrary.instance.GetCurrancyCoins().Count, packs.Length);
+
+			int coins = UserData.instance.money.GetCount(PriceLibrary.CURRENCY[0]);
+			packs[0].GetComponentInChildren<Button>().Press();
+			Engine.Run(1f);
+			Assert.Equal(coins, UserData.instance.money.GetCount(PriceLibrary.CURRENCY[0]));
+		}
+
+		[Fact]
+		public void ASyncErrorKeepsTheCachedUser()
+		{
+			TestGame.Boot(online: true);
+			UserData.instance.money.AddCount(PriceLibrary.CURRENCY[0], 30);
+			UserData.instance.Save();
+			TestServer.Stop();
+
+			bool? failed = null;
+			PlatformCurrent.Sync(profileChange => failed = false, isSyncRequestError => failed = true);
+			TestGame.RunUntil(() => failed.HasValue);
+
+			Assert.True(failed);
+			Assert.Equal(30, UserData.instance.money.GetCount(PriceLibrary.CURRENCY[0]));
+		}
+
+		[Fact]
+		public void ARequestToAServerThatDoesNotAnswerTimesOut()
+		{
+			TestServer.Stop();
+			var silent = new TcpListener(IPAddress.Loopback, TestServer.Port);
+			silent.Start();
+			try
+			{
+				var clock = System.Diagnostics.Stopwatch.StartNew();
+				var error = Assert.Throws<WebException>(() => UrlRequest.GetResponse("https://library.example/app-and/lib/"));
+				Assert.Equal(WebExceptionStatus.Timeout, error.Status);
+				Assert.True(clock.ElapsedMilliseconds < 5000);
+			}
+			finally
+			{
+				silent.Stop();
+			}
+		}
+
+		[Fact]
+		public void AFailedFacebookLoginStaysOnTheStartScreen()
+		{
+			TestGame.Boot(online: true);
+			string account = Environment.GetEnvironmentVariable("FB_TEST_ACCOUNT");
+			Environment.SetEnvironmentVariable("FB_TEST_ACCOUNT", Path.Combine(Application.persistentDataPath, "no-account.json"));
+			try
+			{
+				TestGame.Click("socialBtn");
+				Engine.Run(2f);
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("FB_TEST_ACCOUNT", account);
+			}
+			Assert.Equal("StartScene", Engine.CurrentScene);
+			Assert.False(SettingsManager.isAuthorized);
+		}
+	}
+}
