@@ -64,6 +64,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ALibraryWithoutTheSystemsLanguageFallsBackToTheDefault()
+		{
+			Engine.Reset();
+			TestGame.NewDataFolder();
+			var www = new WWW(Application.streamingAssetsPath + "/Library_and.unity3d");
+			Object library = www.assetBundle.Load("LibraryAsset", typeof(LibraryAsset));
+			Object russian = www.assetBundle.Load("LocalizationLibrary_" + LocalizationLibrary.DEFAULT_LANGUAGE, typeof(LocalizationLibrary));
+			System.IO.Directory.CreateDirectory(Application.persistentDataPath + "/Library");
+			UnityEditor.BuildPipeline.BuildAssetBundleExplicitAssetNames(new[] { library, russian }, new[] { "LibraryAsset", "LocalizationLibrary_" + LocalizationLibrary.DEFAULT_LANGUAGE }, Application.persistentDataPath + "/Library/Library.unity3d");
+			System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo("en-US");
+
+			bool loaded = false;
+			new GameObject("LibraryManager").AddComponent<LibraryManager>().CreateLibrary(() => loaded = true);
+			TestGame.RunUntil(() => loaded);
+			Assert.Equal("Загрузка...", LocaleManager.instance.GetItem("loadingTitle"));
+		}
+
+		[Fact]
 		public void ACallChainRunsItsLinksInOrderThenCompletes()
 		{
 			var order = new System.Collections.Generic.List<int>();
