@@ -22,9 +22,7 @@ public static class SceneBuilder
 			MenuScene.Build();
 			break;
 		case "LevelScene":
-			Console.WriteLine("The level scene comes with the level issue: only its camera and canvas are built.");
-			MainCamera();
-			Canvas();
+			LevelScene.Build();
 			break;
 		}
 	}

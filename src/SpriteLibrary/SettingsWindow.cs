@@ -230,6 +230,7 @@ public class SettingsWindow : Window
 			
 			PlatformActionLibItem itemInfo = PlatformActionLibrary.instance.GetItem((int)PlatformActions.ActionAfterLogIn);
 			FB.AppRequest(LocaleManager.instance.GetItem(itemInfo.message.GetRandomElement()), null, invatingFriends);
+			QuestManager.instance.ReportFriendQuest(FriendQuest.FriendAction.invite);
 		} else {
 			WindowsDelegate.instance.ShowAlert(LocaleManager.instance.GetItem("alertInternetErrorTitle"), LocaleManager.instance.GetItem("alertInternetErrorText"));
 		}

@@ -81,6 +81,7 @@ public class MenuUI : UIScene
 		});
 		appearanceBtn.onClick.AddListener(() =>
 		{
+			PanelsDelegate.instance.ShowSkins();
 		});
 		skillsBtn.onClick.AddListener(() =>
 		{

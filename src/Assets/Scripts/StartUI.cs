@@ -88,6 +88,7 @@ public class StartUI : UIScene
 			var item = PlatformActionLibrary.instance.GetItem(7);
 
 			FB.AppRequest(LocaleManager.instance.GetItem(PFExtensions.PFExtension.GetRandomElement(item.message)), null, list, null, null, string.Empty, string.Empty, null);
+			QuestManager.instance.ReportFriendQuest(FriendQuest.FriendAction.invite);
 		}
 		else
 			WindowsDelegate.instance.ShowAlert(LocaleManager.instance.GetItem("alertInternetErrorTitle"), LocaleManager.instance.GetItem("alertInternetErrorText"));

@@ -42,6 +42,7 @@ public class BankMoneysPanel : Garmerel.UI.Panel
 		var libItem = BankLibrary.instance.GetByIdentifier ( productIdentifier );
 		var amount  = libItem.amount;  
 		UserData.instance.money.AddCount( PriceLibrary.CURRENCY[1], amount );
+		QuestManager.instance.ReportShopQuest( ShopQuest.ShopActionType.buy, ShopQuest.ItemType.coins );
 		UserData.instance.Save ();
 		AndroidBankManager.instance.Consume ( productIdentifier );
 	}

@@ -94,6 +94,7 @@ public class BoostShopItem : MonoBehaviour {
                 UserData . instance . money . SubtractMoney ( p ) ;
 				
                 UserData . instance . boosts . Upgrade ( libItem . id ) ;
+                QuestManager . instance . ReportShopQuest ( ShopQuest . ShopActionType . improve , ShopQuest . ItemType . boost ) ;
 
                 fillBar . fillAmount = fillUnits [ UserData . instance . boosts . GetCurrentLevel ( libItem.id ) ] ;
 

@@ -81,6 +81,7 @@ public class BuffShopItem : MonoBehaviour {
 					UserData . instance . money . SubtractMoney ( libItem . price ) ;
 					
 					UserData . instance . buffs . AddCount ( libItem . id , 1 ) ;
+					QuestManager . instance . ReportShopQuest ( ShopQuest . ShopActionType . buy , ShopQuest . ItemType . buff ) ;
                     count.text = UserData.instance.buffs.GetCount(libItem.id).ToString();
 				}
 				else

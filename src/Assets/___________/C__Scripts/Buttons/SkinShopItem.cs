@@ -68,6 +68,7 @@ public class SkinShopItem : MonoBehaviour {
         buyButton.onClick.AddListener(
 			() => {
 				UserData.instance.skins.SetSkin(itemID);
+				QuestManager.instance.ReportShopQuest(ShopQuest.ShopActionType.buy, ShopQuest.ItemType.skin);
 				
 				Debug.Log("SET SKIN: " + name.text);
 				AudioManager . instance . PlaySound ( AudioClips . ShopBuy ) ;

@@ -51,6 +51,7 @@ public class BankCoinsPanel : Panel {
         Debug.Log("@@@@@@@@@@@@@ PURCHASED " + productIdentifier);
         int count = BankLibrary.instance.GetByIdentifier ( productIdentifier ).amount;
         UserData.instance.money.AddCount(PriceLibrary.CURRENCY[0], count);
+        QuestManager.instance.ReportShopQuest(ShopQuest.ShopActionType.buy, ShopQuest.ItemType.coins);
         UserData.instance.Save();
         AndroidBankManager.instance.Consume(productIdentifier, null);
     }
