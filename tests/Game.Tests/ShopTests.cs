@@ -91,6 +91,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheLockedLocationIsBoughtForItsPrice()
+		{
+			OpenMenu();
+			LocationLibItem location = LocationLibrary.instance.GetItem(2);
+			WindowsDelegate.instance.ShowLocationLockInfo(2, null);
+			Engine.Run(1f);
+			TestGame.Click("LocationLockInfoWindow(Clone)/buyBtn");
+			Assert.False(UserData.instance.locations.CheckUnlock(2));
+
+			UserData.instance.money.AddCount(PriceLibrary.CURRENCY[1], location.unlockPrice.GetCount(PriceLibrary.CURRENCY[1]));
+			WindowsDelegate.instance.ShowLocationLockInfo(2, null);
+			Engine.Run(1f);
+			TestGame.Click("LocationLockInfoWindow(Clone)/buyBtn");
+			Assert.True(UserData.instance.locations.CheckUnlock(2));
+			Assert.Equal(0, UserData.instance.money.GetCount(PriceLibrary.CURRENCY[1]));
+			Assert.NotNull(TestGame.Find("LocationInfoWindow(Clone)"));
+		}
+
+		[Fact]
 		public void ALevelQuestPaysItsDropOnce()
 		{
 			OpenMenu();
