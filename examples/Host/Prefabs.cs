@@ -110,14 +110,18 @@ public static class Prefabs
 		foreach (string name in new[] { "socialBtn", "topBtn", "buffsBtn" })
 			Hidden(Btn(go, name));
 		GameObject buffs = Child(go, "buffsPanel");
-		foreach (string name in new[] { "coin", "pepper", "heart", "goldHorseshoe" })
+		string[] names = { "coin", "pepper", "heart", "goldHorseshoe" };
+		// The buffs' toggles are the window's hint objects: their listeners choose the buffs.
+		GameObject[] toggles = new GameObject[names.Length];
+		for (int i = 0; i < names.Length; i++)
 		{
-			GameObject buff = Hidden(Child(buffs, name, typeof(Toggle)));
+			GameObject buff = toggles[i] = Hidden(Child(buffs, names[i], typeof(Toggle)));
 			Label(Child(buff, "Description"), "Text");
 			Label(buff, "Text");
 			Btn(buff, "PlusBtn");
 			Child(buff, "Background", typeof(Image));
 		}
+		SceneBuilder.Set(go.GetComponent<LocationInfoWindow>(), "hintGOs", toggles);
 		Places(Hidden(Child(go, "topFriendsPanel")));
 		return go.transform;
 	}

@@ -191,7 +191,7 @@ public static class Program
 		frames.Enqueue(() => { });
 	}
 
-	// The active scene object whose hierarchy path is PATH or ends with it.
+	// The active scene object whose hierarchy path is PATH or ends with it; PATH#N is the Nth of those in the scene's order.
 	static GameObject Find(string[] words, int count)
 	{
 		if (words.Length != count)
@@ -200,10 +200,14 @@ public static class Program
 			return null;
 		}
 		string path = words[1].Trim('/');
+		int nth = 1;
+		int mark = path.LastIndexOf('#');
+		if (mark > 0 && int.TryParse(path.Substring(mark + 1), out nth))
+			path = path.Substring(0, mark);
 		foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
 		{
 			string full = PathOf(t);
-			if (full == path || full.EndsWith("/" + path))
+			if ((full == path || full.EndsWith("/" + path)) && --nth == 0)
 				return t.gameObject;
 		}
 		Console.WriteLine("error: no active object at " + words[1]);

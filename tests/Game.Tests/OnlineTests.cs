@@ -48,9 +48,8 @@ namespace Game.Tests
 			SignIn();
 			WindowsDelegate.instance.ShowLocationInfo(1, new[] { 1, 5, 3, 2 });
 			TestGame.Click("LocationInfoWindow(Clone)/topBtn");
-			Engine.Run(2f);
 
-			Assert.Contains(UnityEngine.Object.FindObjectsOfType<Text>(), t => t.text == "1500");
+			TestGame.RunUntil(() => UnityEngine.Object.FindObjectsOfType<Text>().Any(t => t.text == "1500"));
 		}
 
 		[Fact]

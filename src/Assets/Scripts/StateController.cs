@@ -17,7 +17,7 @@ namespace Garmerel
 		public virtual void SetState(object state)
 		{
 			previousStateID = currentStateID;
-			currentStateID = (int)state;
+			currentStateID = Convert.ToInt32(state);
 		}
 
 		public virtual IEnumerator PerformTransition(float duration, object state, Action action = null, Action timeoutAction = null)

@@ -25,10 +25,16 @@ namespace UnityEngine
 		}
 	}
 
+	[System.Serializable]
 	public class AnimationCurve
 	{
 		// Sorted by time.
 		public Keyframe[] keys;
+
+		public AnimationCurve()
+		{
+			keys = new Keyframe[0];
+		}
 
 		public AnimationCurve(params Keyframe[] keys)
 		{

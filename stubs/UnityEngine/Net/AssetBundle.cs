@@ -12,6 +12,9 @@ namespace UnityEngine
 {
 	public class AssetBundle : Object
 	{
+		// The bundle cache's entries of the loaded bundles: as in Unity, the same one can't be loaded twice.
+		internal static readonly HashSet<string> inUse = new HashSet<string>();
+		internal string cached;
 		JArray assets;
 		readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
@@ -56,6 +59,8 @@ namespace UnityEngine
 					Destroy(asset);
 			assets = null;
 			loaded.Clear();
+			if (cached != null)
+				inUse.Remove(cached);
 		}
 	}
 

@@ -13,6 +13,8 @@ namespace UnityEngine
 		static readonly HttpClient client = new HttpClient();
 
 		readonly Task<byte[]> download;
+		// The bundle cache's entry this loads, "url version"; a bundle loaded from it and not unloaded keeps it in use.
+		readonly string cached;
 		AssetBundle bundle;
 		Texture2D image;
 
@@ -20,10 +22,13 @@ namespace UnityEngine
 		{
 		}
 
-		WWW(string url, string cacheFile)
+		WWW(string url, string cacheFile, string cached = null)
 		{
 			this.url = url;
-			if (cacheFile != null && File.Exists(cacheFile))
+			this.cached = cached;
+			if (cached != null && AssetBundle.inUse.Contains(cached))
+				download = Task.FromException<byte[]>(new InvalidOperationException("Cannot load cached AssetBundle. A file of the same name is already loaded from another AssetBundle."));
+			else if (cacheFile != null && File.Exists(cacheFile))
 				download = Task.FromResult(File.ReadAllBytes(cacheFile));
 			else if (url.StartsWith("http://") || url.StartsWith("https://"))
 				download = client.GetByteArrayAsync(url);
@@ -53,7 +58,7 @@ namespace UnityEngine
 
 		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc)
 		{
-			return new WWW(url, Caching.FileFor(url, version));
+			return new WWW(url, Caching.FileFor(url, version), url + " " + version);
 		}
 
 		public string url { get; private set; }
@@ -109,7 +114,11 @@ namespace UnityEngine
 			get
 			{
 				if (bundle == null && error == null && isDone)
+				{
 					bundle = AssetBundle.FromBytes(bytes);
+					if (bundle != null && cached != null)
+						AssetBundle.inUse.Add(bundle.cached = cached);
+				}
 				return bundle;
 			}
 		}
