@@ -135,6 +135,7 @@ public class SaveWindow : Window
 	private void Reincarnation()
 	{
 		Player.Contollers.level.restartCount++;
+		QuestManager.instance.ReportRessurectQuest(Player.Contollers.level.restartCount);
 		
 		bool exception = false;
 		Obstacle[] obstacles = FindObjectsOfType<Obstacle>();

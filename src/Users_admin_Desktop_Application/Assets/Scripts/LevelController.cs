@@ -100,6 +100,7 @@ public class LevelController : MonoBehaviour
     void Awake() {
         Levels levelID = (Levels)id;
         locationItem = LocationLibrary.instance.GetItem(id);
+        QuestManager.instance.ReportLocationQuest(id);
         CreatePlayer();
         InitPlayerControllers();
         SkinLibItem currentSkin = SkinLibrary.instance.GetItem(UserData.instance.skins.GetCurrentSkin());

@@ -239,6 +239,7 @@ public class ResultPanel : Window
 			if ((string)fbResults[0]["id"] == PlatformCurrent.GetUserId())
 			{
 				isLeader = true;
+				QuestManager.instance.ReportFriendQuest(FriendQuest.FriendAction.toTop);
 				StartCoroutine(LoadAvatar(UserData.instance.avatar, (sprite) => {
 					leaderImage.sprite = sprite;
 				}));
@@ -269,6 +270,7 @@ public class ResultPanel : Window
                         RectTransform rt = this.GetComponent<RectTransform>();
                         rt.pivot = new Vector2(0.5f, 0.65f);
                         isOvertaking = true;
+                        QuestManager.instance.ReportFriendQuest(FriendQuest.FriendAction.overtake);
                         break;
                     }
                 });

@@ -225,6 +225,7 @@ using System.Collections;using System;public class Obstacle : Cell
     if(Player.Contollers.boost.currentState == BoostState.OnRocket) return; 
     
     Player.Contollers.state.SetState(PlayerState.Die);
+    QuestManager.instance.ReportFailQuest(properties.isMovable ? ObstacleQuest.ObstacleType.moving : properties.isBreakable ? ObstacleQuest.ObstacleType.destroyable : ObstacleQuest.ObstacleType.undestroyable);
     DestroyEffect(deactive);
     CrashAnim();
     AudioManager.instance.PlaySound(AudioClips.Crash);
