@@ -49,7 +49,6 @@ namespace Game.Tests
 			RunToDeath();
 
 			TestGame.Click("SaveWindow(Clone)/freeWideBtn");
-			Engine.Run(5f);
 			Assert.Equal(1, Player.Contollers.level.restartCount);
 			Assert.NotEqual(PlayerState.Die, Player.Contollers.state.currentState);
 			Assert.True(quest.isCompleted);
