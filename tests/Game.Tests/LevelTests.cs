@@ -41,6 +41,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheResultsShopButtonLandsOnTheBoostsPanel()
+		{
+			Play(1);
+			RunToDeath();
+			TestGame.Click("SaveWindow(Clone)/closeBtn");
+			TestGame.RunUntil(() => TestGame.Find("ResultPanel(Clone)") != null);
+
+			TestGame.Click("ResultPanel(Clone)/shopBtn");
+			TestGame.RunUntil(() => Engine.CurrentScene == "MainMenuScene");
+			Engine.Run(1f);
+			Assert.NotNull(TestGame.Find("BoostsPanel(Clone)"));
+		}
+
+		[Fact]
 		public void AFreeReviveResumesTheRunAndCountsTheRessurectQuest()
 		{
 			Play(1);

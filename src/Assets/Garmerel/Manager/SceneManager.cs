@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 
 public enum Scenes
@@ -73,8 +74,15 @@ public class SceneManager : MonoBehaviour
 		if (scene != Scenes.LevelScene)
 			HideLoading();
 
+		StartCoroutine(RunCallback());
+	}
+
+	// The callback runs once the loaded scene has started, so that what it opens stays over the scene's own start
+	private IEnumerator RunCallback()
+	{
 		Action action = callback;
 		callback = null;
+		yield return null;
 		if (action != null)
 			action();
 	}
