@@ -132,5 +132,32 @@ namespace Game.Tests
 			Assert.Equal("StartScene", Engine.CurrentScene);
 			Assert.False(SettingsManager.isAuthorized);
 		}
+
+		[Fact]
+		public void ABootWhoseFriendsRequestFailsStillReachesTheStartScreen()
+		{
+			SignIn();
+			string folder = Application.persistentDataPath;
+			string account = Environment.GetEnvironmentVariable("FB_TEST_ACCOUNT");
+			Environment.SetEnvironmentVariable("FB_TEST_ACCOUNT", Path.Combine(folder, "no-account.json"));
+			try
+			{
+				TestGame.Boot(folder, online: true);
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("FB_TEST_ACCOUNT", account);
+			}
+			Assert.Empty(FriendsManager.GetFriedsIDs());
+		}
+
+		[Fact]
+		public void ARequestMayLeaveOutItsFailCallback()
+		{
+			TestGame.Boot(online: true);
+			string response = null;
+			UrlRequest.GetResponse("https://library.example/app-and/lib/", r => response = r);
+			TestGame.RunUntil(() => response != null);
+		}
 	}
 }

@@ -329,6 +329,7 @@ public static class LibraryLoader
                         distancespQuest.Init(questLibItem);
                         distancespQuest.coins = (bool)dataQuest["coins"];
                         distancespQuest.isSpecialEvent = true;
+                        questLibrary.distanceQuests.Add(distancespQuest);
                         break;
                     case 4:
                         ObstacleQuest obstacleQuest = new ObstacleQuest();

@@ -173,9 +173,9 @@ public class LibraryManager : MonoBehaviour
         try
         {
             localization = (LocalizationLibrary)www.assetBundle.Load("LocalizationLibrary_" + language, typeof(LocalizationLibrary));
+            www.assetBundle.Unload(false);
             if (localization == null)
                 throw (new Exception("Localization load fail!"));
-            www.assetBundle.Unload(false);
             localization.Init();
             if (callback != null) callback();
         }

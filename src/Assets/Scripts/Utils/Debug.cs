@@ -44,12 +44,12 @@ public static class Debug
 	
 	public static void LogWarning( object message){
 		if(UnityEngine.Debug.isDebugBuild)
-			UnityEngine.Debug.LogWarning(message.ToString());
+			UnityEngine.Debug.LogWarning(message);
 	}
 
 	public static void LogWarning( object message, UnityEngine.Object context){
 		if(UnityEngine.Debug.isDebugBuild)
-			UnityEngine.Debug.LogWarning(message.ToString(), context);
+			UnityEngine.Debug.LogWarning(message, context);
 	}
 	
 	public static void DrawLine(UnityEngine.Vector3 start, UnityEngine.Vector3 end, UnityEngine.Color color = new UnityEngine.Color(), float duration = 0, bool depthTest = true){

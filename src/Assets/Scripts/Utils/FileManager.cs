@@ -31,7 +31,7 @@ namespace Garmerel.Utils {
       
       public static void CreateDirectory(string directoryName){
          
-         if( !GetDirectoryExists( directoryName ) ){
+         if( directoryName != string.Empty && !GetDirectoryExists( directoryName ) ){
             Directory.CreateDirectory( directoryName );
          }
       }

@@ -36,11 +36,13 @@ public class UrlRequest : MonoBehaviour
         }
         catch (WebException exception)
         {
-            failCallback(exception.Message + "\n" + exception.Status);
+            if (failCallback != null)
+                failCallback(exception.Message + "\n" + exception.Status);
         }
         catch (Exception exception)
         {
-            failCallback(exception.Message + "\n" + exception.Source);
+            if (failCallback != null)
+                failCallback(exception.Message + "\n" + exception.Source);
         }
     }
 #region
@@ -68,18 +70,19 @@ public class UrlRequest : MonoBehaviour
         }
         catch (WebException exception)
         {
-            state.failCallback(exception.Message + "\n" + exception.Status);
+            if (state.failCallback != null)
+                state.failCallback(exception.Message + "\n" + exception.Status);
         }
         catch (Exception exception)
         {
-            state.failCallback(exception.Message + "\n" + exception.Source);
+            if (state.failCallback != null)
+                state.failCallback(exception.Message + "\n" + exception.Source);
         }
     }
 
     protected static void ValidateRequestCallbacks(Action<string> successCallback, Action<string> failCallback)
     {
-        if (successCallback == null ||
-            failCallback == null)
+        if (successCallback == null)
         {
             throw new NullReferenceException();
         }

@@ -140,6 +140,11 @@ public class PlatformFacebook : PlatformBase
 
     private void FacebookGetAppFriendsCallback(FBResult result)
     {
+        if (result.Error != null)
+        {
+            OnGetAppFriendsDone(new List<JToken>());
+            return;
+        }
         JToken data = JToken.Parse(result.Text);
         List<JToken> friends = new List<JToken>();
         foreach (JToken friend in data["data"])
@@ -155,6 +160,14 @@ public class PlatformFacebook : PlatformBase
     {
         Action<FBResult> OnGet = (FBResult res) =>
         {
+            if (res.Error != null)
+            {
+                if (callback != null)
+                {
+                    callback(new List<JToken>());
+                }
+                return;
+            }
             JToken data = JToken.Parse(res.Text);
             List<JToken> friends = new List<JToken>();
             foreach (JToken friend in data["data"])

@@ -241,7 +241,6 @@ public class PlayerMoneyData{
     }
 
     public bool SubtractMoney(Currency currency,int count){
-        QuestManager.instance.ReportAccumulateQuest(false, count);
         if(currency == Currency.Diamonds && counts[PriceLibrary.CURRENCY[0]] >= count){
             counts[PriceLibrary.CURRENCY[0]] -= count;
         }else if(currency == Currency.Moneys && counts[PriceLibrary.CURRENCY[1]] >= count){
@@ -249,6 +248,7 @@ public class PlayerMoneyData{
         }else{
             return false;
         }
+        QuestManager.instance.ReportAccumulateQuest(false, count);
         if(onMoneyChange != null){
             onMoneyChange();
         }

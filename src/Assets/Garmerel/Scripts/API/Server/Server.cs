@@ -77,13 +77,13 @@ namespace Garmerel.Server
 
             request.ContentType = "application/x-www-form-urlencoded";
             request.ContentLength = byteArray.Length;
-            using (var stream = request.GetRequestStream())
-            {
-                stream.Write(byteArray, 0, byteArray.Length);
-            }
-
             try
             {
+                using (var stream = request.GetRequestStream())
+                {
+                    stream.Write(byteArray, 0, byteArray.Length);
+                }
+
                 WebResponse response = request.GetResponse();
                 Stream dataStream = response.GetResponseStream();
                 StreamReader reader = new StreamReader(dataStream);
@@ -147,9 +147,9 @@ namespace Garmerel.Server
 
             Action<Request.ResponseStatus, string> DoneCallback = (s, r) =>
             {
-                done = true;
                 status = s;
                 response = r;
+                done = true;
             };
             webRequestState.doneCallback = DoneCallback;
 
@@ -209,14 +209,25 @@ namespace Garmerel.Server
         {
             RequestState requestState = (RequestState)asynchronousResult.AsyncState;
 
-            using (Stream postStream = requestState.request.EndGetRequestStream(asynchronousResult))
+            try
             {
-                string postData = requestState.query.Remove(0, 1);
-                byte[] byteArray = Encoding.UTF8.GetBytes(postData);
-                postStream.Write(byteArray, 0, byteArray.Length);
-            }
+                using (Stream postStream = requestState.request.EndGetRequestStream(asynchronousResult))
+                {
+                    string postData = requestState.query.Remove(0, 1);
+                    byte[] byteArray = Encoding.UTF8.GetBytes(postData);
+                    postStream.Write(byteArray, 0, byteArray.Length);
+                }
 
-            requestState.request.BeginGetResponse(new AsyncCallback(OnGetAsynchronousResponseCallback), requestState);
+                requestState.request.BeginGetResponse(new AsyncCallback(OnGetAsynchronousResponseCallback), requestState);
+            }
+            catch (WebException exception)
+            {
+                requestState.doneCallback(Request.ResponseStatus.ERROR, exception.Message + "\n" + exception.Status);
+            }
+            catch (Exception exception)
+            {
+                requestState.doneCallback(Request.ResponseStatus.ERROR, exception.Message);
+            }
         }
 
         protected void OnGetAsynchronousResponseCallback(IAsyncResult asynchronousResult)
