@@ -91,6 +91,7 @@ public class BoostStateController : StateController
 		if(timeOutTransition != null)
 		{
 			StopCoroutine(timeOutTransition);
+			timeOutTransition = null;
 		}
 	}
 

@@ -28,11 +28,12 @@ public class PlayerStateController : StateController
 
 	public override void SetState (object state)
 	{
-		if(previousState == PlayerState.Die && !resetFlag)
+		if(currentState == PlayerState.Die && !resetFlag)
 		{
 			currentState = PlayerState.Die;
 			return;
 		}
+		resetFlag = false;
 		base.SetState(state);
 		if(onStateChange != null)
 		{

@@ -162,7 +162,7 @@ public class PlayerController : MonoBehaviour
 
 		prevVerticalSpeed = Player.Data.startSpeed;
 		verticalSpeed = Player.Data.startSpeed * 2f;
-		System.Action rocketFinish = () => { verticalSpeed = prevVerticalSpeed; };
+		System.Action rocketFinish = () => { verticalSpeed = prevVerticalSpeed; isPepperBuff = false; };
 		Player.Contollers.boost.SetState(BoostState.OnRocket, Player.Contollers.boost.PerformTransition(100f, BoostState.Empty, rocketFinish), rocketFinish);
 	}
 

@@ -84,7 +84,7 @@ public class LevelController : MonoBehaviour
     public struct LevelSegment
     {
         public int id;
-        public HashSet<TemplateLibItem> templateItems;
+        public List<TemplateLibItem> templateItems;
     } 
 
     private int rows = -1;
@@ -197,21 +197,21 @@ public class LevelController : MonoBehaviour
             ObjectPool.instance.startupPools[cellsIndex] = new ObjectPool.StartupPool(objList[currentKey], item);
             cellsIndex++;
             objList.Remove(currentKey);
+            // Only the start door is brought independently and without separate downloading.
+            if (objList.Count > 0 && objList.Keys.First<string>().Contains("startGate"))
+            {
+                string keyPath = objList.Keys.First<string>();
+                GameObject gateItem = Resources.Load(keyPath) as GameObject;
+                if (!cachedResources.ContainsKey(keyPath))
+                {
+                    cachedResources.Add(keyPath, gateItem);
+                }
+                ObjectPool.instance.startupPools[cellsIndex] = new ObjectPool.StartupPool(objList[keyPath], gateItem);
+                cellsIndex++;
+                objList.Remove(keyPath);
+            }
             if (objList.Count > 0)
             {
-                // Only the start door is brought independently and without separate downloading.
-                if (objList.Keys.First<string>().Contains("startGate"))
-                {
-                    string keyPath = objList.Keys.First<string>();
-                    GameObject gateItem = Resources.Load(keyPath) as GameObject;
-                    if (!cachedResources.ContainsKey(keyPath))
-                    {
-                        cachedResources.Add(keyPath, gateItem);
-                    }
-                    ObjectPool.instance.startupPools[cellsIndex] = new ObjectPool.StartupPool(objList[keyPath], gateItem);
-                    cellsIndex++;
-                    objList.Remove(keyPath);
-                }
                 StartCoroutine(DLCManager.DownloadAssetBundle(bundleUrl, 0, crc, objList.Keys.First<string>(),
                                                       new Action<UnityEngine.Object>(DownloadBundle)));
 
@@ -459,7 +459,7 @@ public class LevelController : MonoBehaviour
     }
 
     void LoadCells() {
-        HashSet<TemplateLibItem> templateItems = new HashSet<TemplateLibItem>();
+        List<TemplateLibItem> templateItems = new List<TemplateLibItem>();
         bool firstPassed = false;
         for (int i = 0; i < locationItem.segments.Count; i++) {
             for (int j = 0; j < locationItem.segments[i].blocks.Count; j++) {
@@ -491,7 +491,7 @@ public class LevelController : MonoBehaviour
             else {
                 LevelSegment segment = new LevelSegment();
                 segment.id = locationItem.segments[i].id;
-                segment.templateItems = new HashSet<TemplateLibItem>(templateItems);
+                segment.templateItems = new List<TemplateLibItem>(templateItems);
                 mainSegments.Add(segment);
             }
             templateItems.Clear();

@@ -133,7 +133,7 @@ public class FollowCamera: MonoBehaviour
   {
     if(resetFlag)
     {
-      if(Mathf.Abs(transform.position.x) > defaultTargetPos.x + 0.1f)
+      if(Mathf.Abs(transform.position.x - defaultTargetPos.x) > 0.1f)
       {
         Vector3 toTargetPos = new Vector3(defaultTargetPos.x, transform.position.y, transform.position.z);
         transform.position = Vector3.Lerp(transform.position, toTargetPos, 0.1f);

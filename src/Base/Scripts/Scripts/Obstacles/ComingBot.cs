@@ -43,6 +43,11 @@ public class ComingBot : Obstacle
     private void OnEnable()
     {
         charRigidbody.isKinematic = true;
+        shadow.SetActive(true);
+        isDieClipPlay = false;
+        isDeadLock = false;
+        velocityVector = Vector2.zero;
+        dieTorque = 0f;
     }
 
     private void OnBecameVisible()

@@ -17,6 +17,7 @@ public class SpeedMusic : MonoBehaviour
         if (SettingsManager.GetSettingValue(SettingsManager.SETTINGS.musicEnabled) == "0")
         {
             audioSource.Stop();
+            enabled = false;
 
             return;
         }

@@ -100,7 +100,7 @@ using System.Collections;using System;public class Obstacle : Cell
         {
           OnCrash(false);
         }
-        if(properties.isDestroyableByJump)
+        else if(properties.isDestroyableByJump)
         {
           OnKick();
         }
