@@ -136,7 +136,7 @@ public static class Program
 					Console.WriteLine("error: key KEYCODE");
 					return;
 				}
-				Input.SetKey(key, true);
+				frames.Enqueue(() => Input.SetKey(key, true));
 				frames.Enqueue(() => Input.SetKey(key, false));
 				return;
 			case "swipe":
@@ -185,7 +185,7 @@ public static class Program
 			return;
 		}
 		Vector2 start = new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
-		Input.SetTouches(new[] { new Touch { position = start, phase = TouchPhase.Began } });
+		frames.Enqueue(() => Input.SetTouches(new[] { new Touch { position = start, phase = TouchPhase.Began } }));
 		frames.Enqueue(() => Input.SetTouches(new[] { new Touch { position = start + move * 0.5f, phase = TouchPhase.Moved } }));
 		frames.Enqueue(() => Input.SetTouches(new[] { new Touch { position = start + move, phase = TouchPhase.Ended } }));
 		frames.Enqueue(() => { });
@@ -204,6 +204,8 @@ public static class Program
 		int mark = path.LastIndexOf('#');
 		if (mark > 0 && int.TryParse(path.Substring(mark + 1), out nth))
 			path = path.Substring(0, mark);
+		else
+			nth = 1;
 		foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
 		{
 			string full = PathOf(t);
