@@ -58,20 +58,20 @@ public class SaveWindow : Window
 		
 		forMoneyBtn.onClick.AddListener(delegate {
 			Dismiss();
-			CalculateRestartPrice();
 			Price price = new Price();
 			price.SetManual(PriceLibrary.CURRENCY[(int)Currency.Moneys], Player.Contollers.level.restartPrice);
 			UserData.instance.money.SubtractMoney(price);
+			CalculateRestartPrice();
 
 			Reincarnation();
 		});
 
 		forMoneyWideBtn.onClick.AddListener(delegate {
 			Dismiss();
-			CalculateRestartPrice();
 			Price price = new Price();
 			price.SetManual(PriceLibrary.CURRENCY[(int)Currency.Moneys], Player.Contollers.level.restartPrice);
 			UserData.instance.money.SubtractMoney(price);
+			CalculateRestartPrice();
 
 			Reincarnation();
 		});

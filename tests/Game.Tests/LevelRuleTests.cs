@@ -82,6 +82,11 @@ namespace Game.Tests
 			Crash();
 			Assert.True(Shown("forMoneyWideBtn"));
 			Assert.False(Shown("buffBtn") || Shown("freeBtn"));
+
+			int bucks = UserData.instance.money.GetCount(PriceLibrary.CURRENCY[1]);
+			int shown = int.Parse(TestGame.TextAt("forMoneyWideBtn/forMoneyWideText"));
+			TestGame.Click("SaveWindow(Clone)/forMoneyWideBtn");
+			Assert.Equal(bucks - shown, UserData.instance.money.GetCount(PriceLibrary.CURRENCY[1]));
 		}
 
 		[Fact]

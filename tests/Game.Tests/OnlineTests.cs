@@ -159,5 +159,44 @@ namespace Game.Tests
 			UrlRequest.GetResponse("https://library.example/app-and/lib/", r => response = r);
 			TestGame.RunUntil(() => response != null);
 		}
+
+		[Fact]
+		public void AShopIconThatFailsToDownloadLeavesTheBundledOne()
+		{
+			TestGame.Boot(online: true);
+			TestGame.Click("playBtn");
+			foreach (BoostLibItem boost in BoostLibrary.instance.items)
+				boost.pictureUrl = "boosts/missing";
+			TestGame.Click("boostsBtn");
+			Engine.Run(2f);
+
+			Assert.All(UnityEngine.Object.FindObjectsOfType<BoostShopItem>(), item => Assert.Equal(1f, item.transform.Find("icon").GetComponent<Image>().sprite.bounds.size.x));
+		}
+
+		[Fact]
+		public void TheLocationInfoTopShowsTheBestFourWhenTheUserIsFifth()
+		{
+			JObject account = JObject.Parse(File.ReadAllText(Environment.GetEnvironmentVariable("FB_TEST_ACCOUNT")));
+			((JArray)account["friends"]).Add(new JObject { { "id", "100005" }, { "name", "Ivan Petrov" }, { "picture", account["picture"] } });
+			string accountFile = Path.GetTempFileName();
+			File.WriteAllText(accountFile, account.ToString());
+			string friendFile = Path.Combine(TestServer.data, "users", "fb", "100005.json");
+			string seedAccount = Environment.GetEnvironmentVariable("FB_TEST_ACCOUNT");
+			Environment.SetEnvironmentVariable("FB_TEST_ACCOUNT", accountFile);
+			try
+			{
+				SignIn();
+				File.WriteAllText(friendFile, "{ \"location\": [ { \"id\": 1, \"score\": 900 } ], \"friends\": [ \"100001\" ] }");
+				WindowsDelegate.instance.ShowLocationInfo(1, new[] { 1, 5, 3, 2 });
+				TestGame.Click("LocationInfoWindow(Clone)/topBtn");
+				TestGame.RunUntil(() => UnityEngine.Object.FindObjectsOfType<Text>().Any(t => t.text == "350"));
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("FB_TEST_ACCOUNT", seedAccount);
+				File.Delete(friendFile);
+			}
+			Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Text>(), t => t.text == "Alex Runner");
+		}
 	}
 }

@@ -109,7 +109,7 @@ namespace Game.Tests
 	public static class TestServer
 	{
 		public static readonly int Port;
-		static readonly string data = Path.Combine(Path.GetTempPath(), "barunner-tests", "server-" + Guid.NewGuid().ToString("N"));
+		public static readonly string data = Path.Combine(Path.GetTempPath(), "barunner-tests", "server-" + Guid.NewGuid().ToString("N"));
 		static Process process;
 
 		[System.Runtime.InteropServices.DllImport("libc")]

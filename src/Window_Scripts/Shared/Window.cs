@@ -20,6 +20,9 @@ namespace Garmerel.UI
 			}
 			
 			Destroy(this.gameObject);
+			if (completion != null) {
+				completion();
+			}
 		}
 		
 		

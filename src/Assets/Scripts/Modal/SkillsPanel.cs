@@ -25,7 +25,7 @@ public class SkillsPanel : Panel {
 			backBtn.gameObject.SetActive(true);
 			backBtn.onClick.AddListener(() => {
 				Dismiss();
-				WindowsDelegate.instance.ShowLocationInfo(LevelController.id, new int[] { 1, 5, 3, 2 });
+				WindowsDelegate.instance.ShowLocationInfo(LevelController.id, LevelController.availableBuffsID);
 			});
 		}
 		LoadItems();

@@ -99,7 +99,7 @@ public class LevelUI : UIScene
 			else
 			{
 				Price price = new Price();
-				price.SetManual(PriceLibrary.CURRENCY[1], (Player.Contollers.level.restartPrice + Controls.instance.restartDeltaPrice));
+				price.SetManual(PriceLibrary.CURRENCY[1], Player.Contollers.level.restartPrice);
 				if (UserData.instance.money.TestCovers(price))
 					result |= SaveButtons.ForMoney;
 			}
@@ -110,7 +110,7 @@ public class LevelUI : UIScene
 				result |= SaveButtons.Free;
 
 			Price price = new Price();
-			price.SetManual(PriceLibrary.CURRENCY[1], (Player.Contollers.level.restartPrice + Controls.instance.restartDeltaPrice));
+			price.SetManual(PriceLibrary.CURRENCY[1], Player.Contollers.level.restartPrice);
 			if (UserData.instance.money.TestCovers(price))
 			{
 				if ((int)result != 0)

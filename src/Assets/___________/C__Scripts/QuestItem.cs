@@ -21,7 +21,7 @@ public class QuestItem : MonoBehaviour {
 
     public void Init ( QuestData questData ) {
         questDescription.text = LocaleManager.instance.GetItem(questData.bQuest.title);
-        if(InternetHelper.Available())
+        if(InternetHelper.Available() && !string.IsNullOrEmpty(questData.bQuest.pictureUrl))
         {
             StartCoroutine(LoadingIcon(Controls.instance.staticUrl + questData.bQuest.pictureUrl));
         }
@@ -50,6 +50,9 @@ public class QuestItem : MonoBehaviour {
         WWW www = new WWW ( url ) ;
 
         yield return www ;
+
+        if ( www.error != null )
+            yield break ;
 
         Sprite sprite = Sprite.Create ( www.texture , new Rect ( 0 , 0 , www.texture.width , www.texture.height ) , new Vector2 ( 0 , 0 ) ) ;
 

@@ -217,6 +217,8 @@ public class LocationInfoWindow : Window {
 
     void ShowTop() {
         Action<ResponseStatus, JToken> callback = delegate (ResponseStatus status, JToken response) {
+            if (this == null || !buffsBtn.gameObject.activeSelf)
+                return;
             List<JToken> items = new List<JToken>();
             if (this != null && buffsBtn.gameObject.activeSelf && response["response"] != null) { //is alive
                 foreach (JToken top in (JArray)response["response"]) {
@@ -248,6 +250,8 @@ public class LocationInfoWindow : Window {
                     item = topFriendsPanel.transform.FindChild("3rdPlace").gameObject;
                 else if (i == 3)
                     item = topFriendsPanel.transform.FindChild("4rdPlace").gameObject;
+                if (item == null)
+                    continue;
                 StartCoroutine(LoadFriend(item, (string)items[i]["avatar"], (string)items[i]["name"], (int) items[i]["record"]));
             }
             topFriendsPanel.SetActive(true);
@@ -334,6 +338,8 @@ public class LocationInfoWindow : Window {
             yield break;
         WWW www = new WWW(url);
         yield return www;
+        if (www.error != null)
+            yield break;
         Sprite sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
         questIcon.sprite = sprite;
     }
@@ -349,6 +355,8 @@ public class LocationInfoWindow : Window {
             yield break;
         WWW www = new WWW(avatar);
         yield return www;
+        if (www.error != null)
+            yield break;
         Sprite sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
         Image avatarImage = go.transform.FindChild("Photo").GetComponent<Image>();
         avatarImage.sprite = sprite;

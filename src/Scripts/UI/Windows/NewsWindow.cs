@@ -51,6 +51,8 @@ public class NewsWindow : Window {
     IEnumerator LoadPicture(string url) {
         WWW www = new WWW(Controls.instance.staticUrl+url);
         yield return www;
+        if (www.error != null)
+            yield break;
         Sprite sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
         picture.sprite = sprite;
     }

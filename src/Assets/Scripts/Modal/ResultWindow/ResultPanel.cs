@@ -250,6 +250,7 @@ public class ResultPanel : Window
 			}
             else {
                 RequestOvertaking.Default(LevelController.id, (int)Player.Contollers.character.passDistance, (st, resp) => {
+                    if (this == null) return;
                     foreach (JToken item in resp["response"])
                     {
                         overtakingId = (string)item["platform_id"];
@@ -306,6 +307,9 @@ public class ResultPanel : Window
 		WWW www = new WWW(avatar);
 		
 		yield return www;
+		
+		if (www.error != null)
+			yield break;
 		
 		Sprite sprite = Sprite.Create(www.texture, 
 		                              new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0f, 0f));

@@ -40,6 +40,7 @@ public class QuestsPanel : Garmerel.UI.Panel {
 				QuestManager.instance.ChangeQuests ();
 				//Create new items
 				CreateItems ();
+				CheckView ();
 			} else {
 				WindowsDelegate.instance.ShowAlert( LocaleManager.instance.GetItem("alertHasNoCurrencyTitle"), LocaleManager.instance.GetItem("alertHasNoCurrencyText"));
 			}
@@ -62,6 +63,8 @@ public class QuestsPanel : Garmerel.UI.Panel {
 
 	void CreateItems ()
 	{
+		award = 0;
+		allComplete = true;
 		foreach( var item in QuestManager.instance.currentDailyQuests )
 		{
 			var questItem = CreateItem().GetComponent<QuestItem>();

@@ -126,6 +126,9 @@ public class BuffShopItem : MonoBehaviour {
         WWW www = new WWW ( url ) ;
 
         yield return www ;
+
+        if ( www.error != null )
+            yield break ;
 		
         Sprite sprite = Sprite.Create ( www.texture , new Rect ( 0 , 0 , www.texture.width , www.texture.height ) , new Vector2 ( 0 , 0 ) ) ;
 		

@@ -106,7 +106,8 @@ public class LocationButton : MonoBehaviour
 					
                     Texture2D tex = obj as Texture2D ;
 					
-                    SetImage ( Sprite.Create ( tex , new Rect ( 0 , 0 , tex.width , tex.height ) , new Vector2 ( 0.5f , 0.5f ) ) ) ;
+                    if ( tex != null )
+                        SetImage ( Sprite.Create ( tex , new Rect ( 0 , 0 , tex.width , tex.height ) , new Vector2 ( 0.5f , 0.5f ) ) ) ;
 					
                 } ) ) ;
                 
@@ -180,6 +181,8 @@ public class LocationButton : MonoBehaviour
         if(!isCacheLoaded)
         {
             bundleText . text = "0%" ;
+            objList . Clear ( ) ;
+            currentProgress = 0f ;
 			
             Dictionary < int , string > cell = Garmerel . Constants . CELL . FindKV ( levelID ) ;
 

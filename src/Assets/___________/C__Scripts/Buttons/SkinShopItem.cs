@@ -95,6 +95,9 @@ public class SkinShopItem : MonoBehaviour {
 
         yield return www ;
 
+        if ( www.error != null )
+            yield break ;
+
         Sprite sprite = Sprite.Create ( www.texture , new Rect ( 0 , 0 , www.texture.width , www.texture.height ) , new Vector2 ( 0 , 0 ) ) ;
 
         icon.sprite = sprite ;
