@@ -156,7 +156,7 @@ namespace Game.Tests
 		{
 			TestGame.Boot(online: true);
 			string response = null;
-			UrlRequest.GetResponse("https://library.example/app-and/lib/", r => response = r);
+			UrlRequest.GetResponse("http://game-server.example/ping.php", r => response = r);
 			TestGame.RunUntil(() => response != null);
 		}
 
