@@ -20,6 +20,21 @@ namespace Game.Tests
 			TestGame.RunUntil(() => Engine.CurrentScene == "MainMenuScene");
 		}
 
+		// The steps with the Facebook stand-in reading its account from another file.
+		static void WithFacebookAccount(string file, Action steps)
+		{
+			string account = Environment.GetEnvironmentVariable("FB_TEST_ACCOUNT");
+			Environment.SetEnvironmentVariable("FB_TEST_ACCOUNT", file);
+			try
+			{
+				steps();
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("FB_TEST_ACCOUNT", account);
+			}
+		}
+
 		[Fact]
 		public void TheBootUpdatesTheLibraryAndTheMenuShowsTheNews()
 		{
@@ -118,17 +133,11 @@ namespace Game.Tests
 		public void AFailedFacebookLoginStaysOnTheStartScreen()
 		{
 			TestGame.Boot(online: true);
-			string account = Environment.GetEnvironmentVariable("FB_TEST_ACCOUNT");
-			Environment.SetEnvironmentVariable("FB_TEST_ACCOUNT", Path.Combine(Application.persistentDataPath, "no-account.json"));
-			try
+			WithFacebookAccount(Path.Combine(Application.persistentDataPath, "no-account.json"), () =>
 			{
 				TestGame.Click("socialBtn");
 				Engine.Run(2f);
-			}
-			finally
-			{
-				Environment.SetEnvironmentVariable("FB_TEST_ACCOUNT", account);
-			}
+			});
 			Assert.Equal("StartScene", Engine.CurrentScene);
 			Assert.False(SettingsManager.isAuthorized);
 		}
@@ -138,16 +147,7 @@ namespace Game.Tests
 		{
 			SignIn();
 			string folder = Application.persistentDataPath;
-			string account = Environment.GetEnvironmentVariable("FB_TEST_ACCOUNT");
-			Environment.SetEnvironmentVariable("FB_TEST_ACCOUNT", Path.Combine(folder, "no-account.json"));
-			try
-			{
-				TestGame.Boot(folder, online: true);
-			}
-			finally
-			{
-				Environment.SetEnvironmentVariable("FB_TEST_ACCOUNT", account);
-			}
+			WithFacebookAccount(Path.Combine(folder, "no-account.json"), () => TestGame.Boot(folder, online: true));
 			Assert.Empty(FriendsManager.GetFriedsIDs());
 		}
 
@@ -180,12 +180,10 @@ namespace Game.Tests
 			((JArray)account["friends"]).Add(new JObject { { "id", "100005" }, { "name", "Ivan Petrov" }, { "picture", account["picture"] } });
 			string accountFile = Path.GetTempFileName();
 			File.WriteAllText(accountFile, account.ToString());
+			WithFacebookAccount(accountFile, SignIn);
 			string friendFile = Path.Combine(TestServer.data, "users", "fb", "100005.json");
-			string seedAccount = Environment.GetEnvironmentVariable("FB_TEST_ACCOUNT");
-			Environment.SetEnvironmentVariable("FB_TEST_ACCOUNT", accountFile);
 			try
 			{
-				SignIn();
 				File.WriteAllText(friendFile, "{ \"location\": [ { \"id\": 1, \"score\": 900 } ], \"friends\": [ \"100001\" ] }");
 				WindowsDelegate.instance.ShowLocationInfo(1, new[] { 1, 5, 3, 2 });
 				TestGame.Click("LocationInfoWindow(Clone)/topBtn");
@@ -193,7 +191,6 @@ namespace Game.Tests
 			}
 			finally
 			{
-				Environment.SetEnvironmentVariable("FB_TEST_ACCOUNT", seedAccount);
 				File.Delete(friendFile);
 			}
 			Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Text>(), t => t.text == "Alex Runner");

@@ -21,9 +21,9 @@ public class QuestItem : MonoBehaviour {
 
     public void Init ( QuestData questData ) {
         questDescription.text = LocaleManager.instance.GetItem(questData.bQuest.title);
-        if(InternetHelper.Available() && !string.IsNullOrEmpty(questData.bQuest.pictureUrl))
+        if(InternetHelper.Available())
         {
-            StartCoroutine(LoadingIcon(Controls.instance.staticUrl + questData.bQuest.pictureUrl));
+            StartCoroutine(LoadingIcon(questData.bQuest.pictureUrl));
         }
         
         questImage.sprite = QuestManager.instance.GetQuestIcon(questData.bQuest.GetType().ToString());
@@ -47,7 +47,7 @@ public class QuestItem : MonoBehaviour {
         if(string.IsNullOrEmpty(url))
             yield break;
 
-        WWW www = new WWW ( url ) ;
+        WWW www = new WWW ( Controls.instance.staticUrl + url ) ;
 
         yield return www ;
 

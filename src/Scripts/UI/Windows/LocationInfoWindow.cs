@@ -217,10 +217,10 @@ public class LocationInfoWindow : Window {
 
     void ShowTop() {
         Action<ResponseStatus, JToken> callback = delegate (ResponseStatus status, JToken response) {
-            if (this == null || !buffsBtn.gameObject.activeSelf)
+            if (this == null || !buffsBtn.gameObject.activeSelf) //is alive
                 return;
             List<JToken> items = new List<JToken>();
-            if (this != null && buffsBtn.gameObject.activeSelf && response["response"] != null) { //is alive
+            if (response["response"] != null) {
                 foreach (JToken top in (JArray)response["response"]) {
                     if ((string) top["platform_id"] == PlatformCurrent.GetUserId())
                         continue;
