@@ -1,5 +1,8 @@
 using UnityEngine;
-using System.Collections;using System;public class Obstacle : Cell
+using System.Collections;
+using System;
+
+public class Obstacle : Cell
 {
   public int cost;
   public int width;

@@ -1,5 +1,6 @@
 using UnityEngine;
-using System.Collections;using System;
+using System.Collections;
+using System;
 [RequireComponent(typeof(SpriteRenderer))]
 public class ObstacleVisibility : MonoBehaviour, IVisible
 {
