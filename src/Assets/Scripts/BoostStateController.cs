@@ -75,7 +75,7 @@ public class BoostStateController : StateController
 				timeOutTransition = null;
 			}
 			runtimeTimeOutAction = timeoutAction;
-			float time = duration - 2f;
+			float time = duration - timeOutBefore;
 			timeOutTransition = TimeOut(time, timeoutAction);
 			StartCoroutine(timeOutTransition);
 		}

@@ -78,9 +78,9 @@ public class PlayerController : MonoBehaviour
 
 	void OnDestroy()
 	{
-		SwipeGestureRecognizer.Swipe -= new System.Action<SwipeGestureRecognizer.Direction>(SwipeHandler);
-		LevelController.OnPause -= new LevelController.Pause(Pause);
-		LevelController.OnResume -= new LevelController.Resume(Resume);
+		SwipeGestureRecognizer.Swipe -= SwipeHandler;
+		LevelController.OnPause -= Pause;
+		LevelController.OnResume -= Resume;
 	}
 
 	public void Initialize() 
@@ -100,10 +100,10 @@ public class PlayerController : MonoBehaviour
 		godModeFirstFrame = GetBoostAnim("godMode").gameObject.GetComponent<SpriteRenderer>().sprite;
 		horizontalSpeed *= 1.25f;
 
-		SwipeGestureRecognizer.Swipe += new System.Action<SwipeGestureRecognizer.Direction>(SwipeHandler);
+		SwipeGestureRecognizer.Swipe += SwipeHandler;
 		movableBehaviour = new PlayerMovement(charRigidbody);
-		LevelController.OnPause += new LevelController.Pause(Pause);
-		LevelController.OnResume += new LevelController.Resume(Resume);
+		LevelController.OnPause += Pause;
+		LevelController.OnResume += Resume;
 		
 		this.verticalSpeed = Player.Data.startSpeed;
 		this.verticalMaxSpeed = Player.Data.maxSpeed;
@@ -112,12 +112,12 @@ public class PlayerController : MonoBehaviour
 		Player.Contollers.state.SetState(PlayerState.Run);
 		animator.SetBool("isRunning", true);
 
-		int magnetLevel = UserData.instance.boosts.GetCurrentLevel(4); 
-		onMagnetDuration = BoostLibrary.instance.GetItem(4).GetEfficiency(magnetLevel).efficiency;
-		int rocketLevel = UserData.instance.boosts.GetCurrentLevel(3);
-		onRocketDuration = BoostLibrary.instance.GetItem(3).GetEfficiency(rocketLevel).efficiency;
-		int shieldLevel = UserData.instance.boosts.GetCurrentLevel(5);
-		onShieldDuration = BoostLibrary.instance.GetItem(5).GetEfficiency(shieldLevel).efficiency;
+		int magnetLevel = UserData.instance.boosts.GetCurrentLevel(BoostsID.Magnet); 
+		onMagnetDuration = BoostLibrary.instance.GetItem(BoostsID.Magnet).GetEfficiency(magnetLevel).efficiency;
+		int rocketLevel = UserData.instance.boosts.GetCurrentLevel(BoostsID.Rocket);
+		onRocketDuration = BoostLibrary.instance.GetItem(BoostsID.Rocket).GetEfficiency(rocketLevel).efficiency;
+		int shieldLevel = UserData.instance.boosts.GetCurrentLevel(BoostsID.Shield);
+		onShieldDuration = BoostLibrary.instance.GetItem(BoostsID.Shield).GetEfficiency(shieldLevel).efficiency;
 		InitBuffs(LevelController.buffsID);
 
 		isInitialize = true;
@@ -152,12 +152,12 @@ public class PlayerController : MonoBehaviour
 	private void InitCoinBuff()
 	{
 		coinBuff = coinBuff * 2;
-		UserData.instance.buffs.AddCount(1, -1);
+		UserData.instance.buffs.AddCount((int)Buffs.Coin, -1);
 	}
 
 	private void InitPepperBuff()
 	{
-		UserData.instance.buffs.AddCount(2, -1);
+		UserData.instance.buffs.AddCount((int)Buffs.Pepper, -1);
 		isPepperBuff = true;
 
 		prevVerticalSpeed = Player.Data.startSpeed;
@@ -173,7 +173,7 @@ public class PlayerController : MonoBehaviour
 
 	private void InitGoldHorseshoeBuff()
 	{
-		UserData.instance.buffs.AddCount(5, -1);
+		UserData.instance.buffs.AddCount((int)Buffs.Gold_Horseshoe, -1);
 		onMagnetDuration = onMagnetDuration + 5f;
 		onRocketDuration = onRocketDuration + 5f;
 		onShieldDuration = onShieldDuration + 5f;
@@ -462,7 +462,7 @@ public class PlayerController : MonoBehaviour
 		if(Player.Contollers.boost.currentState == BoostState.InBubble)
 			return;
 		
-		System.Action goodFinish = () => 
+		System.Action godFinish = () => 
 		{
 			Debug.Log("FINISH BUBBLE");
 			GetBoostAnim("godMode").gameObject.GetComponent<Garmerel.Components.Animation.Alpha>().StopPingPong();
@@ -480,7 +480,7 @@ public class PlayerController : MonoBehaviour
 		};
 
 		Player.Contollers.boost.SetState(BoostState.InBubble, Player.Contollers.boost.PerformTransition(godDuration, 
-		                                 BoostState.Empty, goodFinish, godTimeOut), goodFinish);
+		                                 BoostState.Empty, godFinish, godTimeOut), godFinish);
 		Player.Contollers.ui.DecreaseStamina(0f, Player.Contollers.character.godDuration);
 		godModeRenderer.sprite = godModeFirstFrame;
 		GetBoostAnim("godMode").gameObject.SetActive(true);

@@ -37,7 +37,7 @@ public class PlayerStateController : StateController
 		base.SetState(state);
 		if(onStateChange != null)
 		{
-			onStateChange((PlayerState)(int)state);
+			onStateChange((PlayerState)state);
 		}
 	}
 

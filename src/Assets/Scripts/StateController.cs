@@ -7,7 +7,7 @@ namespace Garmerel
 	public class StateController : MonoBehaviour
 	{
 		// How long before the end of a transition its timeout action runs
-		private const float timeOutBefore = 2f;
+		protected const float timeOutBefore = 2f;
 
 		public int currentStateID { get; private set; }
 		public int previousStateID { get; private set; }
