@@ -46,13 +46,13 @@ public class SaveWindow : Window
 		
 		freeBtn.onClick.AddListener(delegate {
 			Dismiss();
-			Player.Contollers.level.isUseFreeReincornetion = true;
+			Player.Contollers.level.isUseFreeReincarnation = true;
 			Reincarnation();
 		});
 
 		freeWideBtn.onClick.AddListener(delegate {
 			Dismiss();
-			Player.Contollers.level.isUseFreeReincornetion = true;
+			Player.Contollers.level.isUseFreeReincarnation = true;
 			Reincarnation();
 		});
 		

@@ -36,7 +36,7 @@ public class LevelController : MonoBehaviour
     public float cellPosY;
     public float staminaDelta = 0;
     public bool isEventStarted = false;
-    public bool isUseFreeReincornetion = false;
+    public bool isUseFreeReincarnation = false;
     public int restartCount = 0;
     public int restartPrice;
     public bool isPause = false;
@@ -54,7 +54,7 @@ public class LevelController : MonoBehaviour
     private Dictionary<string, GameObject> cachedResources = new Dictionary<string, GameObject>();
     private Dictionary<int, string> keyPath = new Dictionary<int, string>();
     private List<TemplateLibItem> firstSegment = new List<TemplateLibItem>();
-    private SegmentData fSegment = null;
+    private SegmentData firstSegmentData = null;
     private List<LevelSegment> mainSegments = new List<LevelSegment>();
     private List<LevelSegment> tmpMainSegments = new List<LevelSegment>();
     private bool isSegmentShuffled = false;
@@ -72,9 +72,9 @@ public class LevelController : MonoBehaviour
     private Vector3 vecZero = Vector3.zero;
     private Vector3 vecOne = Vector3.one;
     private Vector3 vecHalf = new Vector3(.5f, .5f, .5f);
-    private Vector3 vec1 = new Vector3(1.25f, 1.25f, 1.25f);
-    private Vector3 vec2 = new Vector3(1.25f, -1.25f, 1.25f);
-    private Vector3 vec3 = new Vector3(0, 0, -180);
+    private Vector3 eventBorderScale = new Vector3(1.25f, 1.25f, 1.25f);
+    private Vector3 eventFlippedBorderScale = new Vector3(1.25f, -1.25f, 1.25f);
+    private Vector3 flippedBorderRotation = new Vector3(0, 0, -180);
     private Zoom zoomCom;
     private Shake shakeCom;
     private bool isGateStage;
@@ -128,14 +128,14 @@ public class LevelController : MonoBehaviour
         if (id == 1) {
             foreach (KeyValuePair<int, int> d in listObjOnLevel) {
                 if (d.Key != 0) {
-                    string str5;
-                    keyPath.TryGetValue(d.Key, out str5);
-                    GameObject item = Resources.Load(str5) as GameObject;
-                    if (string.IsNullOrEmpty(str5)) {
+                    string keyResourcePath;
+                    keyPath.TryGetValue(d.Key, out keyResourcePath);
+                    GameObject item = Resources.Load(keyResourcePath) as GameObject;
+                    if (string.IsNullOrEmpty(keyResourcePath)) {
                         Debug.LogError("Obstacle with key " + d.Key + " not found in level dictionary");
                     }
-                    if (!cachedResources.ContainsKey(str5)) {
-                        cachedResources.Add(str5, item);
+                    if (!cachedResources.ContainsKey(keyResourcePath)) {
+                        cachedResources.Add(keyResourcePath, item);
                     }
                     ObjectPool.instance.startupPools[this.cellsIndex] = new ObjectPool.StartupPool(d.Value, item);
                     this.cellsIndex++;
@@ -154,24 +154,24 @@ public class LevelController : MonoBehaviour
                 isGateStage = false;
                 shakeCom.Execute();
                 ResumeGame(false, false, true);
-                (this as MonoBehaviour).Invoke(1, Player.Contollers.character.SetInputLock, false);
+                this.Invoke(1, Player.Contollers.character.SetInputLock, false);
             };
             this.shakeCom.OnEnd += delegate
             {
-                ((Component)this.prestartText).gameObject.SetActive(false);
+                this.prestartText.gameObject.SetActive(false);
             };
-            (this as MonoBehaviour).Invoke(2, new Action(zoomCom.Execute));
+            this.Invoke(2, zoomCom.Execute);
         }
         else {
             foreach (KeyValuePair<int, int> d in listObjOnLevel) {
                 if (d.Key != 0) {
-                    string str5;
-                    keyPath.TryGetValue(d.Key, out str5);
+                    string keyResourcePath;
+                    keyPath.TryGetValue(d.Key, out keyResourcePath);
                     try {
-                        objList.Add(str5, d.Value);
+                        objList.Add(keyResourcePath, d.Value);
                     }
                     catch {
-                        Debug.Log(d.Key + "/" + str5);
+                        Debug.Log(d.Key + "/" + keyResourcePath);
                     }
                     
                 }
@@ -179,8 +179,8 @@ public class LevelController : MonoBehaviour
 
             crc = Convert.ToUInt32(locationItem.bundle.crc);
             bundleUrl = string.Format("{0}{1}", Controls.instance.staticUrl, locationItem.bundle.url);
-            StartCoroutine(DLCManager.DownloadAssetBundle(bundleUrl, 0, crc, objList.Keys.First<string>(),
-                                                  new Action<UnityEngine.Object>(DownloadBundle)));
+            StartCoroutine(DLCManager.DownloadAssetBundle(bundleUrl, 0, crc, objList.Keys.First(),
+                                                  DownloadBundle));
         }
     }
 
@@ -188,7 +188,7 @@ public class LevelController : MonoBehaviour
     {
         if (obj != null)
         {
-            string currentKey = objList.Keys.First<string>();
+            string currentKey = objList.Keys.First();
             GameObject item = obj as GameObject;
             if (!cachedResources.ContainsKey(currentKey))
             {
@@ -198,22 +198,22 @@ public class LevelController : MonoBehaviour
             cellsIndex++;
             objList.Remove(currentKey);
             // Only the start door is brought independently and without separate downloading.
-            if (objList.Count > 0 && objList.Keys.First<string>().Contains("startGate"))
+            if (objList.Count > 0 && objList.Keys.First().Contains("startGate"))
             {
-                string keyPath = objList.Keys.First<string>();
-                GameObject gateItem = Resources.Load(keyPath) as GameObject;
-                if (!cachedResources.ContainsKey(keyPath))
+                string gatePath = objList.Keys.First();
+                GameObject gateItem = Resources.Load(gatePath) as GameObject;
+                if (!cachedResources.ContainsKey(gatePath))
                 {
-                    cachedResources.Add(keyPath, gateItem);
+                    cachedResources.Add(gatePath, gateItem);
                 }
-                ObjectPool.instance.startupPools[cellsIndex] = new ObjectPool.StartupPool(objList[keyPath], gateItem);
+                ObjectPool.instance.startupPools[cellsIndex] = new ObjectPool.StartupPool(objList[gatePath], gateItem);
                 cellsIndex++;
-                objList.Remove(keyPath);
+                objList.Remove(gatePath);
             }
             if (objList.Count > 0)
             {
-                StartCoroutine(DLCManager.DownloadAssetBundle(bundleUrl, 0, crc, objList.Keys.First<string>(),
-                                                      new Action<UnityEngine.Object>(DownloadBundle)));
+                StartCoroutine(DLCManager.DownloadAssetBundle(bundleUrl, 0, crc, objList.Keys.First(),
+                                                      DownloadBundle));
 
             }
             else {
@@ -233,9 +233,9 @@ public class LevelController : MonoBehaviour
                 };
                 this.shakeCom.OnEnd += delegate
                 {
-                    ((Component)this.prestartText).gameObject.SetActive(false);
+                    this.prestartText.gameObject.SetActive(false);
                 };
-                (this as MonoBehaviour).Invoke(2, new Action(zoomCom.Execute));
+                this.Invoke(2, zoomCom.Execute);
             }
         }
         else
@@ -308,7 +308,7 @@ public class LevelController : MonoBehaviour
             if (i >= Mathf.FloorToInt(firstSegment.Count / 2)) {
                 canSpawnTrigger = true;
             }
-            SpawnTemplateBlock(firstSegment[i], fSegment, firstObstacleOffsetY);
+            SpawnTemplateBlock(firstSegment[i], firstSegmentData, firstObstacleOffsetY);
         }
     }
 
@@ -365,7 +365,7 @@ public class LevelController : MonoBehaviour
           }
 
           if (resetCounter) {
-            ((Component)zoomCom).gameObject.SetActive(true);
+            zoomCom.gameObject.SetActive(true);
             zoomCom.enabled = true;
             shakeCom.enabled = true;
             zoomCom.Reset();
@@ -430,7 +430,7 @@ public class LevelController : MonoBehaviour
                 }
             }
             List<TemplateLibItem> tempArray = new List<TemplateLibItem>(currentSegment.templateItems);
-            SegmentData sData = locationItem.GetSegment(currentSegment.id);
+            SegmentData segmentData = locationItem.GetSegment(currentSegment.id);
             int clippingCount = templateIndex; // restore template counter between calls
             for (int i = clippingCount; i < clippingCount + 3; i++) {
                 if (i == clippingCount) {
@@ -440,7 +440,7 @@ public class LevelController : MonoBehaviour
                     isEndOfSegment = true;
                     templateIndex = 0;
                 }
-                SpawnTemplateBlock(tempArray[i], sData, firstObstacleOffsetY);
+                SpawnTemplateBlock(tempArray[i], segmentData, firstObstacleOffsetY);
                 if (i >= tempArray.Count - 1 || isEndOfSegment) {
                     break;
                 }
@@ -478,7 +478,7 @@ public class LevelController : MonoBehaviour
                     }
                 }
                 if (locationItem.segments[i].isFirst) {
-                    fSegment = locationItem.segments[i];
+                    firstSegmentData = locationItem.segments[i];
                     firstSegment.Add(item);
                     firstPassed = true;
                     continue;
@@ -530,13 +530,13 @@ public class LevelController : MonoBehaviour
                 }
                 if (!string.IsNullOrEmpty(key))
                 {
-                    GameObject resourceObj = cachedResources[key] as GameObject;
+                    GameObject resourceObj = cachedResources[key];
                     GameObject gameObj = resourceObj.Spawn(obstaclesRoot.root, spawnPos);
                     gameObj.GetComponent<SpriteRenderer>().sortingOrder = (-1) * i;
                 }
                 if (!string.IsNullOrEmpty(keyBst))
                 {
-                    GameObject resourceObj = cachedResources[keyBst] as GameObject;
+                    GameObject resourceObj = cachedResources[keyBst];
                     resourceObj.Spawn(obstaclesRoot.root, spawnPos + new Vector3(0, .5f, 0));
                 }
             }
@@ -548,9 +548,8 @@ public class LevelController : MonoBehaviour
 		string key;
         if (!isEvent) {
             if (!isGateSpawned) {
-                Vector3 posGate = startGatePos;
-                GameObject resource = cachedResources[CELL.keyPath[111]] as GameObject;
-                resource.Spawn(obstaclesRoot, posGate);
+                GameObject resource = cachedResources[CELL.keyPath[111]];
+                resource.Spawn(obstaclesRoot, startGatePos);
                 isGateSpawned = true;
             }
 			key = keyPath[backgroundIDs[0]];
@@ -559,7 +558,7 @@ public class LevelController : MonoBehaviour
 			key = keyPath[specialBackgroundIDs[0]];
 		}
         Vector3 position = new Vector3(0, currentCellY, 0);
-		GameObject gameObj = cachedResources[key] as GameObject;
+		GameObject gameObj = cachedResources[key];
 		gameObj.Spawn(obstaclesRoot, position);
     }
 
@@ -608,8 +607,8 @@ public class LevelController : MonoBehaviour
         Vector3 rotation = new Vector3(0f, 0f, UnityEngine.Random.Range(0f, 360f));
         if (i == 0) {
             if (isEvent) {
-                rotation = vec3;
-                scale = Vector3.Scale(scale, vec2);
+                rotation = flippedBorderRotation;
+                scale = Vector3.Scale(scale, eventFlippedBorderScale);
             }
             Vector3[] tArr = new Vector3[3];
             tArr[0] = cellPos;
@@ -625,7 +624,7 @@ public class LevelController : MonoBehaviour
         if (i == 4) {
             if (isEvent) {
                 rotation = vecZero;
-                scale = Vector3.Scale(scale, vec1);
+                scale = Vector3.Scale(scale, eventBorderScale);
             }
             Vector3[] tArr = new Vector3[3];
             tArr[0] = cellPos;
@@ -641,10 +640,10 @@ public class LevelController : MonoBehaviour
     }
     // Spawn decor background
     void SpawnDecor(List<CellUnit> cellUnits) {
-        Vector3 spawnPoint = System.Activator.CreateInstance<Vector3>(); ;
+        Vector3 spawnPoint = Vector3.zero;
         for (int i = 0; i < cellUnits.Count; i++)
         {
-            GameObject resourceObj = cachedResources[cellUnits[i].resPath] as GameObject;
+            GameObject resourceObj = cachedResources[cellUnits[i].resPath];
             spawnPoint.x = cellUnits[i].transform[0].x;
             spawnPoint.y = cellUnits[i].transform[0].y + tempDistance;
             spawnPoint.z = cellUnits[i].transform[0].z;

@@ -94,7 +94,7 @@ public class LevelUI : UIScene
 		{
 			result = SaveButtons.Buff;
 			
-			if (!Player.Contollers.level.isUseFreeReincornetion)
+			if (!Player.Contollers.level.isUseFreeReincarnation)
 				result |= SaveButtons.Free;
 			else
 			{
@@ -106,7 +106,7 @@ public class LevelUI : UIScene
 		}
 		else
 		{
-			if (!Player.Contollers.level.isUseFreeReincornetion)
+			if (!Player.Contollers.level.isUseFreeReincarnation)
 				result |= SaveButtons.Free;
 
 			Price price = new Price();

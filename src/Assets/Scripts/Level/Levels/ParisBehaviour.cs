@@ -4,8 +4,8 @@ using Garmerel.Constants;
 
 public class ParisBehaviour : ILevel
 {
-    Vector3 vec1 = new Vector3(0f, 1.24f, 0f);
-    Vector3 vec2 = new Vector3(0f, -0.5f, 0f);
+    Vector3 eventDecorOffset = new Vector3(0f, 1.24f, 0f);
+    Vector3 lastEventDecorOffset = new Vector3(0f, -0.5f, 0f);
 
     public void AddDecor(ref Dictionary<int, int> objsOnLevel)
     {
@@ -65,10 +65,10 @@ public class ParisBehaviour : ILevel
             return;
         }
 
-        Vector3 vec = vec1;
+        Vector3 vec = eventDecorOffset;
         if (isLast)
         {
-            vec = vec2;
+            vec = lastEventDecorOffset;
             Player.Contollers.level.isEventStarted = false;
         }
         if (i == 2)
