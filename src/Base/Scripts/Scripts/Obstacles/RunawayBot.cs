@@ -190,7 +190,7 @@ public class RunawayBot : Obstacle
         float rotate = 0f;
         float changeDir = 0f;
 
-        float randDyvation = 10;
+        float deviation = 10;
 
         int randRight = Random.Range(0, 2);
         if (randRight == 0)
@@ -206,10 +206,10 @@ public class RunawayBot : Obstacle
 
         if (velocityVector == Vector2.zero)
         {
-            Vector2 dublicateObstaclePose = new Vector2(transform.position.x + changeDir, transform.position.y + randDyvation);
-            Vector2 direction = (dublicateObstaclePose - new Vector2(transform.position.x, transform.position.y)).normalized;
+            Vector2 flightTarget = new Vector2(transform.position.x + changeDir, transform.position.y + deviation);
+            Vector2 direction = (flightTarget - new Vector2(transform.position.x, transform.position.y)).normalized;
 
-            float distance = Vector2.Distance(transform.position, dublicateObstaclePose);
+            float distance = Vector2.Distance(transform.position, flightTarget);
 
             velocityVector = distance * direction * dieClipSpeed;
         }

@@ -26,10 +26,10 @@ namespace Garmerel.Components.Animation
 
 
         private void Update() {
-			ShakeListiner();
+			ShakeListener();
 		}
 
-        private void ShakeListiner()
+        private void ShakeListener()
         {
             if (isPause) { return; }
 

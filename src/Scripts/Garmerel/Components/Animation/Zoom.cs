@@ -13,7 +13,7 @@ namespace Garmerel.Components.Animation
 
         private bool isZoom = false;
         private float timer;
-        private int i = 3;
+        private int countdown = 3;
         private const string goText = "GO";
         private bool canChangeText = true;
         private bool isPause = false;
@@ -23,10 +23,10 @@ namespace Garmerel.Components.Animation
 
         private void Update()
         {
-            ZoomListiner();
+            ZoomListener();
         }
 
-        private void ZoomListiner()
+        private void ZoomListener()
         {
             if (isPause) { return; }
 
@@ -36,7 +36,7 @@ namespace Garmerel.Components.Animation
 
                 if (current < 0.55f && canChangeText)
                 {
-                    if (i == 1)
+                    if (countdown == 1)
                     {
                         label.text = goText;
                         canChangeText = false;
@@ -50,8 +50,8 @@ namespace Garmerel.Components.Animation
                     }
                     else
                     {
-                        i -= 1;
-                        label.text = i.ToString();
+                        countdown -= 1;
+                        label.text = countdown.ToString();
                         canChangeText = false;
                     }
                 }
@@ -81,8 +81,8 @@ namespace Garmerel.Components.Animation
 
         public void Reset()
         {
-            i = 3;
-            label.text = i.ToString();
+            countdown = 3;
+            label.text = countdown.ToString();
             Execute();
         }
     }
