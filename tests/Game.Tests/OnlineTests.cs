@@ -53,7 +53,7 @@ namespace Game.Tests
 			Assert.Equal("fb", SettingsManager.GetSettingValue(SettingsManager.SETTINGS.platform));
 			Assert.Equal("100001", SettingsManager.GetSettingValue(SettingsManager.SETTINGS.id));
 			Assert.Equal("Alex", UserData.instance.firstName);
-			Assert.Equal(new[] { "100002", "100003", "100004" }, FriendsManager.GetFriedsIDs().Select(id => id.ToString()).ToArray());
+			Assert.Equal(new[] { "100002", "100003", "100004" }, FriendsManager.GetFriendsIDs().Select(id => id.ToString()).ToArray());
 			Assert.True(SettingsManager.isAuthorized);
 		}
 
@@ -86,7 +86,7 @@ namespace Game.Tests
 			TestGame.Click("playBtn");
 			TestGame.Click("bankCoinsBtn");
 			BankCoinItem[] packs = UnityEngine.Object.FindObjectsOfType<BankCoinItem>();
-			Assert.Equal(BankLibrary.instance.GetCurrancyCoins().Count, packs.Length);
+			Assert.Equal(BankLibrary.instance.GetCurrencyCoins().Count, packs.Length);
 
 			int coins = UserData.instance.money.GetCount(PriceLibrary.CURRENCY[0]);
 			packs[0].GetComponentInChildren<Button>().Press();
@@ -148,7 +148,7 @@ namespace Game.Tests
 			SignIn();
 			string folder = Application.persistentDataPath;
 			WithFacebookAccount(Path.Combine(folder, "no-account.json"), () => TestGame.Boot(folder, online: true));
-			Assert.Empty(FriendsManager.GetFriedsIDs());
+			Assert.Empty(FriendsManager.GetFriendsIDs());
 		}
 
 		[Fact]

@@ -606,7 +606,7 @@ public class PlayerController : MonoBehaviour
 					LevelStatistics.instance.distanceInfo.distance += 5;
 					LevelStatistics.instance.distanceInfo.withoutCoinsDistance += 5;
 					LevelStatistics.instance.distanceInfo.withoutObstacleDistance += 5;
-					LevelStatistics.instance.distanceInfo.withoutCabageDistance += 5;
+					LevelStatistics.instance.distanceInfo.withoutCabbageDistance += 5;
 					LevelStatistics.instance.ReportDistanceQuest();
 				}
 			}

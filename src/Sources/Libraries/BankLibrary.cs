@@ -32,7 +32,7 @@ public class BankLibrary : BaseLibrary
 		return null;
 	}
 
-	public List<BankLibItem> GetCurrancyCoins()
+	public List<BankLibItem> GetCurrencyCoins()
 	{
 		List<BankLibItem> list = new List<BankLibItem>();
 
@@ -47,7 +47,7 @@ public class BankLibrary : BaseLibrary
 		return list;
 	}
 
-	public List<BankLibItem> GetCurrancyBucks()
+	public List<BankLibItem> GetCurrencyBucks()
 	{
 		List<BankLibItem> list = new List<BankLibItem>();
 
@@ -66,7 +66,7 @@ public class BankLibrary : BaseLibrary
 		get {
 			List<string> list = new List<string>();
 
-			foreach(var item in GetCurrancyCoins()) {
+			foreach(var item in GetCurrencyCoins()) {
 				list.Add(item.identifier);
 			}
 
@@ -78,7 +78,7 @@ public class BankLibrary : BaseLibrary
 		get {
 			List<string> list = new List<string>();
 
-			foreach(var item in GetCurrancyBucks()) {
+			foreach(var item in GetCurrencyBucks()) {
 				list.Add(item.identifier);
 			}
 

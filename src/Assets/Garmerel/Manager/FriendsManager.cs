@@ -12,7 +12,7 @@ public static class FriendsManager
 		friends = list;
 	}
 
-	public static List<string> GetFriedsIDs()
+	public static List<string> GetFriendsIDs()
 	{
 		return friends.ConvertAll(friend => (string)friend["id"]);
 	}

@@ -5,7 +5,7 @@ public class Main : MonoBehaviour
 {
 	public static Main instance;
 
-	public static string leaderbordID = "YOUR_LEADERBOARD_ID";
+	public static string leaderboardID = "YOUR_LEADERBOARD_ID";
 
 	private void Awake()
 	{

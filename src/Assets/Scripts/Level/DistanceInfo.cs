@@ -7,7 +7,7 @@ public class DistanceInfo
 	public int distance;
 	public int withoutCoinsDistance;
 	public int withoutObstacleDistance;
-	public int withoutCabageDistance;
+	public int withoutCabbageDistance;
 	// Distance run with each boost, by boost id
 	public Dictionary<int, int> boostsDistance = new Dictionary<int, int>();
 }

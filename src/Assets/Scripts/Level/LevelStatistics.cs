@@ -223,7 +223,7 @@ public class LevelStatistics : MonoBehaviour {
     }
 
     public void ResetWithoutCabbageDistance() {
-        distanceInfo.withoutCabageDistance = 0;
+        distanceInfo.withoutCabbageDistance = 0;
     }
     
     public void ReportDistanceQuest() {

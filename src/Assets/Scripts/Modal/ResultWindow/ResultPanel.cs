@@ -332,7 +332,7 @@ public class ResultPanel : Window
 			Social.localUser.Authenticate((success) => {
 				if (success)
 				{
-					Social.ReportScore((int)Player.Contollers.character.passDistance, Main.leaderbordID, null);
+					Social.ReportScore((int)Player.Contollers.character.passDistance, Main.leaderboardID, null);
 				}
 				else {
 					Debug.Log("Social error");
@@ -341,7 +341,7 @@ public class ResultPanel : Window
 		}
 		else
 		{
-			Social.ReportScore((int)Player.Contollers.character.passDistance, Main.leaderbordID, null);
+			Social.ReportScore((int)Player.Contollers.character.passDistance, Main.leaderboardID, null);
 		}
 		}
 	}

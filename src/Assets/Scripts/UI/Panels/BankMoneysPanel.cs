@@ -20,7 +20,7 @@ public class BankMoneysPanel : Garmerel.UI.Panel
 	{
 		Debug.Log ("Products get. Count = "  + infos.Count );
 		float length = 0f;
-		foreach( var item in BankLibrary.instance.GetCurrancyBucks() )
+		foreach( var item in BankLibrary.instance.GetCurrencyBucks() )
 		{
 			var info = infos.Find(i => i.productId == item.identifier );
 			if ( info != null )
@@ -50,7 +50,7 @@ public class BankMoneysPanel : Garmerel.UI.Panel
 	void OnProductsGet (BankManager.productRetrieveResults obj)
 	{
 		float length = 0f;
-		foreach( var item in BankLibrary.instance.GetCurrancyBucks() )
+		foreach( var item in BankLibrary.instance.GetCurrencyBucks() )
 		{
 			var bankBucksItem = CreateItem().GetComponent<BankBucksItem>();
 			bankBucksItem.Load( item, "100 usd", Buy );

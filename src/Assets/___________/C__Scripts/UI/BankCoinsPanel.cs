@@ -23,7 +23,7 @@ public class BankCoinsPanel : Panel {
         
         float gridSize = 0 ;
 
-        foreach ( BankLibItem lib in BankLibrary.instance.GetCurrancyCoins() )
+        foreach ( BankLibItem lib in BankLibrary.instance.GetCurrencyCoins() )
         {
             GoogleSkuInfo info = infos . Find ( ( GoogleSkuInfo i ) => {
                 return i.productId == lib.identifier ;
@@ -60,7 +60,7 @@ public class BankCoinsPanel : Panel {
     {
         float gridSize = 0 ;
 
-        foreach ( BankLibItem lib in BankLibrary.instance.GetCurrancyCoins() )
+        foreach ( BankLibItem lib in BankLibrary.instance.GetCurrencyCoins() )
         {
 
             BankCoinItem item = CreateItem().GetComponent<BankCoinItem>();

@@ -29,7 +29,7 @@ namespace Garmerel.Server
             param.Add("boost", UserData.BoostForSync(platform, platformId));
             param.Add("skin", UserData.SkinForSync(platform, platformId));
             param.Add("currency", UserData.MoneyForSync(platform, platformId));
-            param.Add("friends", "[" + string.Join(",", FriendsManager.GetFriedsIDs().ToArray()) + "]");
+            param.Add("friends", "[" + string.Join(",", FriendsManager.GetFriendsIDs().ToArray()) + "]");
             param.Add("version", DeviceInfo.bundleVersion);
             string query = Request.DictionaryToQueryString(GetFullQuery(param));
             return query;

@@ -172,7 +172,7 @@ public class QuestManager : MonoBehaviour
             }
             else if (!distanceQuest.quest.cabbage)
             {
-                currentLevelQuest.value = distanceInfo.withoutCabageDistance;
+                currentLevelQuest.value = distanceInfo.withoutCabbageDistance;
             }
             else if (!distanceQuest.quest.coins)
             {
