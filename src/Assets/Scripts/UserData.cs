@@ -39,9 +39,9 @@ public class PlayerBoostsData{
         JObject json = new JObject();
 
         foreach(var b in boosts){
-            var lvl = b.Key.ToString();
-            var id  = b.Value.ToString();
-            json.Add(lvl,id);
+            var id  = b.Key.ToString();
+            var lvl = b.Value.ToString();
+            json.Add(id,lvl);
         }
 
         return json;

@@ -241,9 +241,6 @@ public static class LibraryLoader
             template.boosts = new List<SArray>();
             SArray obs = new SArray();
             SArray bos = new SArray();
-
-            obs = new SArray();
-            bos = new SArray();
             for (int height = 0; height < 6; height++)
                 for (int width = 0; width < 3; width++)
                 {
@@ -325,11 +322,11 @@ public static class LibraryLoader
                         questLibrary.distanceQuests.Add(distanceQuest);
                         break;
                     case 3:
-                        DistanceQuest distancespQuest = new DistanceQuest();
-                        distancespQuest.Init(questLibItem);
-                        distancespQuest.coins = (bool)dataQuest["coins"];
-                        distancespQuest.isSpecialEvent = true;
-                        questLibrary.distanceQuests.Add(distancespQuest);
+                        DistanceQuest specialEventQuest = new DistanceQuest();
+                        specialEventQuest.Init(questLibItem);
+                        specialEventQuest.coins = (bool)dataQuest["coins"];
+                        specialEventQuest.isSpecialEvent = true;
+                        questLibrary.distanceQuests.Add(specialEventQuest);
                         break;
                     case 4:
                         ObstacleQuest obstacleQuest = new ObstacleQuest();
@@ -438,7 +435,7 @@ public static class LibraryLoader
 
 	public static void LoadLocalization(JToken source, Action<LocalizationLibrary> callback)
 	{
-		localization = (LocalizationLibrary)ScriptableObject.CreateInstance("LocalizationLibrary");
+		localization = ScriptableObject.CreateInstance<LocalizationLibrary>();
         Dictionary<string, string> locale = JsonConvert.DeserializeObject<Dictionary<string, string>>(source.ToString());
         
 		foreach (KeyValuePair<string, string> kvp in locale)

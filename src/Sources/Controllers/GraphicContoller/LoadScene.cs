@@ -74,7 +74,7 @@ public class LoadScene : MonoBehaviour
 			return;
 		}
 
-		Action<ResponseStatus, JToken> syncCallback = (ResponseStatus status, JToken response) => {
+		Action<ResponseStatus, JToken> libraryCallback = (ResponseStatus status, JToken response) => {
 			if(status == ResponseStatus.ERROR) {
 				Debug.Log(response);
 				
@@ -125,7 +125,7 @@ public class LoadScene : MonoBehaviour
 			}
 		};
 		
-		RequestLib.Default(syncCallback);
+		RequestLib.Default(libraryCallback);
 	}
 
 	private void FBInit()
