@@ -46,9 +46,8 @@ public class LibraryManager : MonoBehaviour
     IEnumerator CopyFromStreamingAssets()
     {
         Debug.Log("CopyFromStreamingAssets");
-        string path = string.Empty;
         string platform = "and";
-        path = Application.streamingAssetsPath + "/Library_" + platform + ".unity3d";
+        string path = Application.streamingAssetsPath + "/Library_" + platform + ".unity3d";
         WWW www = new WWW(path);
         yield return www;
 
@@ -195,7 +194,7 @@ public class LibraryManager : MonoBehaviour
         Debug.Log(url);
         string response = UrlRequest.GetResponse(url);
 
-        JToken source = (JToken)JObject.Parse(response);
+        JToken source = JObject.Parse(response);
 
         if (source["redirect"] != null)
 		{
@@ -207,7 +206,7 @@ public class LibraryManager : MonoBehaviour
             url += ("}");
             Debug.Log(url);
             response = UrlRequest.GetResponse(url);
-            source = (JToken)JObject.Parse(response);
+            source = JObject.Parse(response);
 		}
 
 		LibraryLoader.LoadLocalization(source["response"]["locale"]["client"], (LocalizationLibrary loc) =>

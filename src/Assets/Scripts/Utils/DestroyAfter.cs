@@ -15,7 +15,7 @@ namespace Garmerel.Utils {
 
       IEnumerator DestroySelf(float time) {
          
-         yield return new WaitForSeconds(duration);
+         yield return new WaitForSeconds(time);
          
          UnityEngine.Object.Destroy(gameObject);
       }

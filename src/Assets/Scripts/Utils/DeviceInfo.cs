@@ -82,10 +82,7 @@ public class DeviceInfo : MonoBehaviour {
    public static string platform
    {
        get{
-           string platform = string.Empty;
-            platform = "and";
-         
-            return platform;
+           return "and";
        }
     
     }

@@ -11,7 +11,7 @@ public class InternetHelper : MonoBehaviour {
     private static readonly string url = "http://game-server.example/ping.php";
 
     public static bool Available(){
-        if(DeviceInfo.NetworkType == 1 && !DeviceInfo.isWiFiConnected){
+        if(DeviceInfo.NetworkType == (int)DeviceInfo.NETWORK_TYPE.GPRS && !DeviceInfo.isWiFiConnected){
             return false;
         }
 

@@ -12,7 +12,6 @@ namespace Garmerel.Server
         {
             string query = GetDefaultQuery(packageName, sku, token);
             string platform = "and";
-            platform = "and";
             Server.instance.SendRequest(platform, method, query, callback);
         }
 
