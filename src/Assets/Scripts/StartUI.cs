@@ -82,10 +82,8 @@ public class StartUI : UIScene
 		if (InternetHelper.Available())
 		{
 			System.Collections.Generic.List<object> list = new System.Collections.Generic.List<object>();
-			object o = new object();
-			o = "app_non_users";
-			list.Add(o);
-			var item = PlatformActionLibrary.instance.GetItem(7);
+			list.Add("app_non_users");
+			var item = PlatformActionLibrary.instance.GetItem(PlatformActionLibrary.INVITE);
 
 			FB.AppRequest(LocaleManager.instance.GetItem(PFExtensions.PFExtension.GetRandomElement(item.message)), null, list, null, null, string.Empty, string.Empty, null);
 			QuestManager.instance.ReportFriendQuest(FriendQuest.FriendAction.invite);

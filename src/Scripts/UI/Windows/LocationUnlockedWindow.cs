@@ -27,7 +27,7 @@ public class LocationUnlockedWindow : Window {
             Close();
         });
         shareBtn.onClick.AddListener(delegate {
-            PlatformActionLibItem lib = PlatformActionLibrary.instance.GetItem(9);
+            PlatformActionLibItem lib = PlatformActionLibrary.instance.GetItem(PlatformActionLibrary.OPEN_LOCATION);
             PlatformActionWallpost wallpost = lib.wallpost.GetRandomElement();
             JObject data = CreateJObject(LocaleManager.instance.GetItem(wallpost.title), Controls.instance.staticUrl + LocaleManager.instance.GetItem(wallpost.picture), LocaleManager.instance.GetItem(wallpost.description), "https://play.google.com/store/apps/details?id=com.garmerel.barunner");
             WallPost("location", "me/barunner:open", data.ToString());
@@ -51,10 +51,10 @@ public class LocationUnlockedWindow : Window {
 
     void LoadPreview()
     {
-        LocationLibItem Loc = LocationLibrary.instance.GetItem(nextLevelId); ;
-        string url = string.Format("{0}{1}", Controls.instance.staticUrl, Loc.bundle.url);
+        LocationLibItem location = LocationLibrary.instance.GetItem(nextLevelId);
+        string url = string.Format("{0}{1}", Controls.instance.staticUrl, location.bundle.url);
         if (DLCManager.isCached(url, 0)) {
-            StartCoroutine(DLCManager.DownloadAssetBundle(url, 0, Convert.ToUInt32(Loc.bundle.crc), "preview_" + Loc.id, delegate (UnityEngine.Object obj) {
+            StartCoroutine(DLCManager.DownloadAssetBundle(url, 0, Convert.ToUInt32(location.bundle.crc), "preview_" + location.id, delegate (UnityEngine.Object obj) {
                 Texture2D tex = obj as Texture2D;
                 preview.sprite = Sprite.Create(tex, new Rect(0f, 0f, tex.width, tex.height), new Vector2(.5f, .5f));
             }));

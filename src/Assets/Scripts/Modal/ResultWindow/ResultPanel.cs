@@ -76,14 +76,14 @@ public class ResultPanel : Window
 			});
 		});
 		shareAndPlayBtn.onClick.AddListener(() => {
-			PlatformActionLibItem item = PlatformActionLibrary.instance.GetItem(11);
+			PlatformActionLibItem item = PlatformActionLibrary.instance.GetItem(PlatformActionLibrary.SHARE);
 			PlatformActionWallpost wallpost = item.wallpost.GetRandomElement();
 			
-			JObject jup_data = this.CreateJObject(LocaleManager.instance.GetItem(wallpost.title), 
+			JObject wallpostData = this.CreateJObject(LocaleManager.instance.GetItem(wallpost.title), 
 				Controls.instance.staticUrl + LocaleManager.instance.GetItem(wallpost.picture),
 				LocaleManager.instance.GetItem(wallpost.description),
 				"https://play.google.com/store/apps/details?id=com.garmerel.barunner");
-			this.WallPost("location", "me/barunner:ran", jup_data.ToString(), () => {
+			this.WallPost("location", "me/barunner:ran", wallpostData.ToString(), () => {
 				Dismiss();
 				WindowsDelegate.instance.ShowLocationInfo(LevelController.id, LevelController.availableBuffsID);
 			});
@@ -125,29 +125,29 @@ public class ResultPanel : Window
 	{
 		if (this.isLeader)
 		{
-			PlatformActionLibItem item = PlatformActionLibrary.instance.GetItem(10);
+			PlatformActionLibItem item = PlatformActionLibrary.instance.GetItem(PlatformActionLibrary.FIRST_PLACE);
 			PlatformActionWallpost wallpost = item.wallpost.GetRandomElement();
 			
-			JObject jup_data = this.CreateJObject(LocaleManager.instance.GetItem(wallpost.title), 
+			JObject wallpostData = this.CreateJObject(LocaleManager.instance.GetItem(wallpost.title), 
 				Controls.instance.staticUrl + LocaleManager.instance.GetItem(wallpost.picture),
 				LocaleManager.instance.GetItem(wallpost.description),
 				"https://play.google.com/store/apps/details?id=com.garmerel.barunner");
-            this.WallPost("location", "me/barunner:won_first_place", jup_data.ToString());
+            this.WallPost("location", "me/barunner:won_first_place", wallpostData.ToString());
 		}
 		else if (this.isOvertaking)
 		{
-			PlatformActionLibItem item = PlatformActionLibrary.instance.GetItem(8);
+			PlatformActionLibItem item = PlatformActionLibrary.instance.GetItem(PlatformActionLibrary.OVERTAKE);
 			FB.AppRequest(LocaleManager.instance.GetItem(item.message.GetRandomElement()), new string[] { overtakingId });
 		}
 		else {
-			PlatformActionLibItem item = PlatformActionLibrary.instance.GetItem(11);
+			PlatformActionLibItem item = PlatformActionLibrary.instance.GetItem(PlatformActionLibrary.SHARE);
 			PlatformActionWallpost wallpost = item.wallpost.GetRandomElement();
 			
-			JObject jup_data = this.CreateJObject(LocaleManager.instance.GetItem(wallpost.title), 
+			JObject wallpostData = this.CreateJObject(LocaleManager.instance.GetItem(wallpost.title), 
 				Controls.instance.staticUrl + LocaleManager.instance.GetItem(wallpost.picture),
 				LocaleManager.instance.GetItem(wallpost.description),
 				"https://play.google.com/store/apps/details?id=com.garmerel.barunner");
-			this.WallPost("location", "me/barunner:ran", jup_data.ToString(), () => {
+			this.WallPost("location", "me/barunner:ran", wallpostData.ToString(), () => {
 				Dismiss();
 				WindowsDelegate.instance.ShowLocationInfo(LevelController.id, LevelController.availableBuffsID);
 			});
@@ -394,11 +394,9 @@ public class ResultPanel : Window
 		if (InternetHelper.Available())
 		{
 			List<object> filters = new List<object>();
-			object userInList = new object();
-			userInList = "app_non_users";
-			filters.Add(userInList);
+			filters.Add("app_non_users");
 			
-			PlatformActionLibItem item = PlatformActionLibrary.instance.GetItem(7);
+			PlatformActionLibItem item = PlatformActionLibrary.instance.GetItem(PlatformActionLibrary.INVITE);
 			
 			FB.AppRequest(LocaleManager.instance.GetItem(item.message.GetRandomElement()), null, filters);
 		}

@@ -69,10 +69,8 @@ public class PausePanel : Garmerel.UI.Window {
 	void SocialInvite() {
 		if (InternetHelper.Available()) {
 			List<object> filters = new List<object>();
-			object filter = new object();
-			filter = "app_non_users";
-			filters.Add(filter);
-			PlatformActionLibItem item = PlatformActionLibrary.instance.GetItem(7);
+			filters.Add("app_non_users");
+			PlatformActionLibItem item = PlatformActionLibrary.instance.GetItem(PlatformActionLibrary.INVITE);
 			string text = LocaleManager.instance.GetItem( item.message.GetRandomElement() );
 			FB.AppRequest(text, null,	filters,null,null, string.Empty, string.Empty);
 		} else {

@@ -223,13 +223,11 @@ public class SettingsWindow : Window
 	private void SocialInvite()
 	{
 		if (InternetHelper.Available()) {
-			List<object> invatingFriends = new List<object>();
-			object friendKey = new object();
-			friendKey = "app_non_users";
-			invatingFriends.Add(friendKey);
+			List<object> filters = new List<object>();
+			filters.Add("app_non_users");
 			
-			PlatformActionLibItem itemInfo = PlatformActionLibrary.instance.GetItem((int)PlatformActions.ActionAfterLogIn);
-			FB.AppRequest(LocaleManager.instance.GetItem(itemInfo.message.GetRandomElement()), null, invatingFriends);
+			PlatformActionLibItem itemInfo = PlatformActionLibrary.instance.GetItem(PlatformActionLibrary.INVITE);
+			FB.AppRequest(LocaleManager.instance.GetItem(itemInfo.message.GetRandomElement()), null, filters);
 			QuestManager.instance.ReportFriendQuest(FriendQuest.FriendAction.invite);
 		} else {
 			WindowsDelegate.instance.ShowAlert(LocaleManager.instance.GetItem("alertInternetErrorTitle"), LocaleManager.instance.GetItem("alertInternetErrorText"));

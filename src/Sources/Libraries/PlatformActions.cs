@@ -1,5 +1,0 @@
-// Ids of the platform actions in PlatformActionLibrary
-public enum PlatformActions
-{
-	ActionAfterLogIn = 7
-}
