@@ -116,7 +116,7 @@ public class LocationButton : MonoBehaviour
                 Debug.Log("Load level from cache");
             }
         }
-        else if ( levelID == 1 )
+        else if ( levelID == (int)Levels.Paris )
         {
             SetImage ( Resources.Load<Sprite> ("Previews/preview_1" ) ) ;
         }
@@ -145,7 +145,7 @@ public class LocationButton : MonoBehaviour
 			
             SetPassCount ( playerRecord ) ;
 
-            SetCallback(() => { WindowsDelegate.instance.ShowLocationInfo(levelID, new int[] {1, 5, 3, 2}); }) ;
+            SetCallback(() => { WindowsDelegate.instance.ShowLocationInfo(levelID, new int[] { (int)Buffs.Coin, (int)Buffs.Gold_Horseshoe, (int)Buffs.Heart, (int)Buffs.Pepper }); }) ;
         }
         else
         {

@@ -90,7 +90,7 @@ public class LevelUI : UIScene
 	{
 		SaveButtons result = SaveButtons.None;
 		
-		if (Player.Contollers.character.heartBuffAvailable && UserData.instance.buffs.GetCount(3) > 0)
+		if (Player.Contollers.character.heartBuffAvailable && UserData.instance.buffs.GetCount((int)Buffs.Heart) > 0)
 		{
 			result = SaveButtons.Buff;
 			
@@ -113,14 +113,14 @@ public class LevelUI : UIScene
 			price.SetManual(PriceLibrary.CURRENCY[1], Player.Contollers.level.restartPrice);
 			if (UserData.instance.money.TestCovers(price))
 			{
-				if ((int)result != 0)
+				if (result != SaveButtons.None)
 					result |= SaveButtons.ForMoney;
 				else
 					result = SaveButtons.ForMoney;
 			}
 		}
 			
-		if ((int)result != 0)
+		if (result != SaveButtons.None)
 		{
 			InvokeSaveWindow(result);
 		}

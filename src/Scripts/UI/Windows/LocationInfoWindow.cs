@@ -152,10 +152,10 @@ public class LocationInfoWindow : Window {
 
     void LoadPreview()
     {
-        LocationLibItem Loc = LocationLibrary.instance.GetItem(levelID);
-        string url = string.Format("{0}{1}", Controls.instance.staticUrl, Loc.bundle.url);
+        LocationLibItem location = LocationLibrary.instance.GetItem(levelID);
+        string url = string.Format("{0}{1}", Controls.instance.staticUrl, location.bundle.url);
         if (DLCManager.isCached(url, 0)) {
-            StartCoroutine(DLCManager.DownloadAssetBundle(url, 0, Convert.ToUInt32(Loc.bundle.crc), "preview_" + levelID, delegate (UnityEngine.Object obj) {
+            StartCoroutine(DLCManager.DownloadAssetBundle(url, 0, Convert.ToUInt32(location.bundle.crc), "preview_" + levelID, delegate (UnityEngine.Object obj) {
                 Texture2D tex = obj as Texture2D;
                 preview.sprite = Sprite.Create(tex, new Rect(0f, 0f, tex.width, tex.height), new Vector2(.5f, .5f));
             }));
@@ -198,17 +198,17 @@ public class LocationInfoWindow : Window {
     {
         if (levelBuffs == null) return;
         for (int i = 0; i < levelBuffs.Length; i++) {
-            switch (levelBuffs[i]) {
-                case 1: //coin
+            switch ((Buffs)levelBuffs[i]) {
+                case Buffs.Coin:
                     InitBuff(coin.gameObject, levelBuffs[i]);
                     break;
-                case 5: //horseshoe
+                case Buffs.Gold_Horseshoe:
                     InitBuff(goldHorseshoe.gameObject, levelBuffs[i]);
                     break;
-                case 3: //heart
+                case Buffs.Heart:
                     InitBuff(heart.gameObject, levelBuffs[i]);
                     break;
-                case 2: //pepper
+                case Buffs.Pepper:
                     InitBuff(pepper.gameObject, levelBuffs[i]);
                     break;
             }
@@ -258,7 +258,7 @@ public class LocationInfoWindow : Window {
             panelName.text = LocaleManager.instance.GetItem("BestPlayers");
         };
         if (InternetHelper.Available())
-            RequestTop.Default((int) levelID, 4, callback);            
+            RequestTop.Default(levelID, 4, callback);            
         topBtn.gameObject.SetActive(false);
         buffsBtn.gameObject.SetActive(true);
         buffsPanel.SetActive(false);
@@ -277,18 +277,18 @@ public class LocationInfoWindow : Window {
         int count = UserData.instance.buffs.GetCount(buffID);
         go.SetActive(true);
         go.transform.FindChild("Description").FindChild("Text").GetComponent<Text>().text = BuffLibrary.instance.GetItem(buffID).description;
-        go.gameObject.transform.FindChild("Text").GetComponent<Text>().text = count > 0 ? count.ToString() : string.Empty;
-        go.gameObject.transform.FindChild("PlusBtn").gameObject.SetActive(count <= 0);
-        go.gameObject.transform.FindChild("Background").gameObject.SetActive(count > 0);
+        go.transform.FindChild("Text").GetComponent<Text>().text = count > 0 ? count.ToString() : string.Empty;
+        go.transform.FindChild("PlusBtn").gameObject.SetActive(count <= 0);
+        go.transform.FindChild("Background").gameObject.SetActive(count > 0);
     }
 
     void InitHints () {
         for (int i = 0; i < hintGOs.Length; i++)
             hintState.Add(hintGOs[i].name, true);
-        AddHintListiner(hintGOs);
+        AddHintListeners(hintGOs);
     }
 
-    void AddHintListiner(GameObject[] objs) {
+    void AddHintListeners(GameObject[] objs) {
         List<Button> buttons = new List<Button>();
         List<Toggle> toggles = new List<Toggle>();
         for (int i = 0; i < objs.Length; i++) {

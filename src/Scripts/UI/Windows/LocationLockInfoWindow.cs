@@ -62,7 +62,7 @@ public class LocationLockInfoWindow : Window {
             Dismiss();
             int count = UserData.instance.locations.GetRecord(prevLib.id);
             if (count >= prevLib.unlockData.count)
-                WindowsDelegate.instance.ShowLocationInfo(prevLib.id, new int[] { 1, 5, 3, 2 });
+                WindowsDelegate.instance.ShowLocationInfo(prevLib.id, new int[] { (int)Buffs.Coin, (int)Buffs.Gold_Horseshoe, (int)Buffs.Heart, (int)Buffs.Pepper });
             else
                 WindowsDelegate.instance.ShowLocationLockInfo(prevLib.id, null);
         });
@@ -72,7 +72,7 @@ public class LocationLockInfoWindow : Window {
                 UserData.instance.money.SubtractMoney(locationLib.unlockPrice);
                 UserData.instance.locations.Unlock(locationLib.id);
                 Dismiss();
-                WindowsDelegate.instance.ShowLocationInfo(locationLib.id, new int[] { 1, 5, 3, 2 });
+                WindowsDelegate.instance.ShowLocationInfo(locationLib.id, new int[] { (int)Buffs.Coin, (int)Buffs.Gold_Horseshoe, (int)Buffs.Heart, (int)Buffs.Pepper });
             } else {
                 WindowsDelegate.instance.ShowAlert(LocaleManager.instance.GetItem("alertHasNoCurrencyTitle"), LocaleManager.instance.GetItem("alertHasNoCurrencyText"));
             }

@@ -78,13 +78,13 @@ public class SaveWindow : Window
 		
 		buffBtn.onClick.AddListener(delegate {
 			Dismiss();
-			UserData.instance.buffs.AddCount((int)P_BUFF.BUFF_U, -1);
+			UserData.instance.buffs.AddCount((int)Buffs.Heart, -1);
 			Reincarnation();
 		});
 
 		buffWideBtn.onClick.AddListener(delegate {
 			Dismiss();
-			UserData.instance.buffs.AddCount((int)P_BUFF.BUFF_U, -1);
+			UserData.instance.buffs.AddCount((int)Buffs.Heart, -1);
 			Reincarnation();
 		});
 
@@ -95,13 +95,13 @@ public class SaveWindow : Window
 	public override void Present(params object[] completion)
 	{
 		base.Present(completion);
-		SaveButtons buttons = (SaveButtons)((int)completion[0]);
+		SaveButtons buttons = (SaveButtons)completion[0];
 		Debug.Log("Present buttons : " + buttons);
 
 		switch (buttons) {
 			case SaveButtons.Free | SaveButtons.Buff:
 				freeBtn.gameObject.SetActive(true);
-				buffCount.text = UserData.instance.buffs.GetCount((int)P_BUFF.BUFF_U).ToString();
+				buffCount.text = UserData.instance.buffs.GetCount((int)Buffs.Heart).ToString();
 				buffBtn.gameObject.SetActive(true);
 				break;
 			case SaveButtons.Free | SaveButtons.ForMoney:
@@ -112,14 +112,14 @@ public class SaveWindow : Window
 			case SaveButtons.ForMoney | SaveButtons.Buff:
 				forMoneyText.text = Player.Contollers.level.restartPrice.ToString();
 				forMoneyBtn.gameObject.SetActive(true);
-				buffCount.text = UserData.instance.buffs.GetCount((int)P_BUFF.BUFF_U).ToString();
+				buffCount.text = UserData.instance.buffs.GetCount((int)Buffs.Heart).ToString();
 				buffBtn.gameObject.SetActive(true);
 				break;
 			case SaveButtons.Free:
 				freeWideBtn.gameObject.SetActive(true);
 				break;
 			case SaveButtons.Buff:
-				buffCountWide.text = UserData.instance.buffs.GetCount((int)P_BUFF.BUFF_U).ToString();
+				buffCountWide.text = UserData.instance.buffs.GetCount((int)Buffs.Heart).ToString();
 				buffWideBtn.gameObject.SetActive(true);
 				break;
 			case SaveButtons.ForMoney:
@@ -137,14 +137,14 @@ public class SaveWindow : Window
 		Player.Contollers.level.restartCount++;
 		QuestManager.instance.ReportRessurectQuest(Player.Contollers.level.restartCount);
 		
-		bool exception = false;
+		bool isSpecialEventVisible = false;
 		Obstacle[] obstacles = FindObjectsOfType<Obstacle>();
 		for (int i = 0; i < obstacles.Length; i++) {
 			if (obstacles[i].renderer.isVisible) {
 				if (obstacles[i].tag != "SpecialEventObj") {
 					obstacles[i].gameObject.Recycle();
 				} else {
-					exception = true;
+					isSpecialEventVisible = true;
 				}
 			}
 		}
@@ -152,7 +152,7 @@ public class SaveWindow : Window
 		Player.Contollers.character.animator.SetBool("inHole", false);
 		Player.Contollers.character.animator.SetBool("isRunning", true);
 		Player.Contollers.character.animator.Play("Idle");
-		Player.Contollers.character.Reincarnation(exception);
+		Player.Contollers.character.Reincarnation(isSpecialEventVisible);
 
 		Player.Contollers.ui.SetPauseBtnState(true);
 		
@@ -161,7 +161,6 @@ public class SaveWindow : Window
 	
 	private void CalculateRestartPrice()
 	{
-		int price = Player.Contollers.level.restartPrice + Controls.instance.restartDeltaPrice;
-		Player.Contollers.level.restartPrice = price; 
+		Player.Contollers.level.restartPrice += Controls.instance.restartDeltaPrice;
 	}
 }
