@@ -46,7 +46,7 @@ public class PanelsDelegate : MonoBehaviour
 
 	public void ShowLocations()
 	{
-		GameObject panelObject = InstantiateWindow(panelsData.locations);
+		GameObject panelObject = InstantiatePanel(panelsData.locations);
 		Panel panel = panelObject.GetComponent<Panel>();
 		panel.Present();
 	}
@@ -55,7 +55,7 @@ public class PanelsDelegate : MonoBehaviour
 	{
 		AudioManager.instance.PlaySound(AudioClips.BankButton, false);
 
-		GameObject tableObject = InstantiateWindow(panelsData.bankCoins);
+		GameObject tableObject = InstantiatePanel(panelsData.bankCoins);
 		Panel table = tableObject.GetComponent<Panel>();
 		table.Present();
 	}
@@ -64,28 +64,28 @@ public class PanelsDelegate : MonoBehaviour
 	{
 		AudioManager.instance.PlaySound(AudioClips.BankButton, false);
 
-		GameObject tableObject = InstantiateWindow(panelsData.bankMoneys);
+		GameObject tableObject = InstantiatePanel(panelsData.bankMoneys);
 		Panel table = tableObject.GetComponent<Panel>();
 		table.Present();
 	}
 
 	public void ShowBoosts()
 	{
-		GameObject tableObject = InstantiateWindow(panelsData.boostsPanel);
+		GameObject tableObject = InstantiatePanel(panelsData.boostsPanel);
 		Panel table = tableObject.GetComponent<Panel>();
 		table.Present();
 	}
 
 	public void ShowSkins()
 	{
-		GameObject tableObject = InstantiateWindow(panelsData.appearancesPanel);
+		GameObject tableObject = InstantiatePanel(panelsData.appearancesPanel);
 		Panel table = tableObject.GetComponent<Panel>();
 		table.Present();
 	}
 
 	public void ShowBuffs()
 	{
-		GameObject tableObject = InstantiateWindow(panelsData.skillsPanel);
+		GameObject tableObject = InstantiatePanel(panelsData.skillsPanel);
 		Panel table = tableObject.GetComponent<Panel>();
 		table.Present();
 	}
@@ -93,34 +93,34 @@ public class PanelsDelegate : MonoBehaviour
 
 	public void ShowTopList()
 	{
-		GameObject tableObject = InstantiateWindow(panelsData.topFriends);
+		GameObject tableObject = InstantiatePanel(panelsData.topFriends);
 		Panel table = tableObject.GetComponent<Panel>();
 		table.Present();
 	}
 
 	public void ShowQuests()
 	{
-		GameObject tableObject = InstantiateWindow(panelsData.quests);
+		GameObject tableObject = InstantiatePanel(panelsData.quests);
 		Panel panel = tableObject.GetComponent<Panel>();
 		panel.Present();
 	}
 
 	public void ShowAuthPanel()
 	{
-		GameObject tableObject = InstantiateWindow(panelsData.authPanel);
+		GameObject tableObject = InstantiatePanel(panelsData.authPanel);
 		Panel panel = tableObject.GetComponent<Panel>();
 		panel.Present();
 	}
 	
-	private GameObject InstantiateWindow(Transform prefab)
+	private GameObject InstantiatePanel(Transform prefab)
 	{
-		Transform windowTransform = Instantiate(prefab) as Transform;
+		Transform panelTransform = Instantiate(prefab) as Transform;
 		if (canvas == null) {
 			canvas = GameObject.Find("Canvas").GetComponent<Canvas>();
 		}
-		windowTransform.SetParent(canvas.transform);
-		windowTransform.localPosition = Vector3.zero;
-		windowTransform.localScale = Vector3.one;
-		return windowTransform.gameObject;
+		panelTransform.SetParent(canvas.transform);
+		panelTransform.localPosition = Vector3.zero;
+		panelTransform.localScale = Vector3.one;
+		return panelTransform.gameObject;
 	}
 }

@@ -145,8 +145,8 @@ public class MenuUI : UIScene
 		if (UserData.instance.lastShowRateApp == 0)
 			UserData.instance.lastShowRateApp = PFExtensions.PFExtension.GetTimestamp();
 
-		int cTimestap = PFExtensions.PFExtension.GetTimestamp() - UserData.instance.lastShowRateApp;
-		if (Controls.instance.needShowRate && !UserData.instance.isRated && cTimestap > Controls.instance.rateAppTimeout)
+		int secondsSinceRateShown = PFExtensions.PFExtension.GetTimestamp() - UserData.instance.lastShowRateApp;
+		if (Controls.instance.needShowRate && !UserData.instance.isRated && secondsSinceRateShown > Controls.instance.rateAppTimeout)
 		{
 			UserData.instance.lastShowRateApp = PFExtensions.PFExtension.GetTimestamp();
 			WindowsDelegate.instance.ShowRate(() =>

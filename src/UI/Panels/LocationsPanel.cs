@@ -46,17 +46,17 @@ public class LocationsPanel : Garmerel.UI.Panel {
 		if ( (libItems.Count % 2) == 0) {
 			totalHeight += rowSizeY;
 		}
-		GameObject go2 = (GameObject)Instantiate(buttonObject, Vector3.zero, Quaternion.identity);
-		LocationButton lb2 = go2.GetComponent<LocationButton>();
-		lb2.SetLevelID(0);
-		lb2.SetImage( Resources.Load<Sprite>( "Previews/preview_lock") );
-		lb2.SetName ( LocaleManager.instance.GetItem("locationButtonUnderConstruction") );
-		lb2.DisableCount( true );
-		lb2.SetCallback (()=> {
+		GameObject underConstructionObject = (GameObject)Instantiate(buttonObject, Vector3.zero, Quaternion.identity);
+		LocationButton underConstructionButton = underConstructionObject.GetComponent<LocationButton>();
+		underConstructionButton.SetLevelID(0);
+		underConstructionButton.SetImage( Resources.Load<Sprite>( "Previews/preview_lock") );
+		underConstructionButton.SetName ( LocaleManager.instance.GetItem("locationButtonUnderConstruction") );
+		underConstructionButton.DisableCount( true );
+		underConstructionButton.SetCallback (()=> {
 				WindowsDelegate.instance.ShowAlert( LocaleManager.instance.GetItem("alertLocationUnderConstructionTitle"), LocaleManager.instance.GetItem("alertLocationUnderConstructionText"));
 		});
-		go2.transform.SetParent(grid.transform);
-		go2.transform.localScale = Vector3.one;
+		underConstructionObject.transform.SetParent(grid.transform);
+		underConstructionObject.transform.localScale = Vector3.one;
 		rt.sizeDelta = new Vector2(rt.sizeDelta.x, totalHeight);
 
 

@@ -45,7 +45,7 @@ public class SkillsPanel : Panel {
 	public void CreateItem(BuffLibItem buffLibItem)
 	{
 		GameObject go = CreateItem();
-		BuffShopItem item = go.GetComponent<BuffShopItem>() as BuffShopItem;
+		BuffShopItem item = go.GetComponent<BuffShopItem>();
 		item.Init(buffLibItem);
 	}
 

@@ -46,7 +46,7 @@ public class BankCoinsPanel : Panel {
         grid.GetComponent<RectTransform>().sizeDelta = new Vector2(grid.GetComponent<RectTransform>().sizeDelta.x, gridSize);
     }
 
-    private void OnPurchaseSuccesful(string productIdentifier)
+    private void OnPurchaseSuccessful(string productIdentifier)
     {
         Debug.Log("@@@@@@@@@@@@@ PURCHASED " + productIdentifier);
         int count = BankLibrary.instance.GetByIdentifier ( productIdentifier ).amount;
@@ -75,7 +75,7 @@ public class BankCoinsPanel : Panel {
     
     private void Buy(string sku)
     {
-        AndroidBankManager.instance.Purchase(OnPurchaseSuccesful, sku);
+        AndroidBankManager.instance.Purchase(OnPurchaseSuccessful, sku);
     }
 
     public void DestroyPanel()

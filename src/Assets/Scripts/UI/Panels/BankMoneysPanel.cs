@@ -36,7 +36,7 @@ public class BankMoneysPanel : Garmerel.UI.Panel
 		grid.GetComponent<RectTransform>().sizeDelta = new Vector2(grid.GetComponent<RectTransform>().sizeDelta.x, length);
 	}
 
-	void OnPurchaseSuccesful (string productIdentifier)
+	void OnPurchaseSuccessful (string productIdentifier)
 	{
 		Debug.Log ("@@@@@@@@@@@@@ PURCHASED "  + productIdentifier );
 		var libItem = BankLibrary.instance.GetByIdentifier ( productIdentifier );
@@ -60,7 +60,7 @@ public class BankMoneysPanel : Garmerel.UI.Panel
 	}
 	void Buy(string sku)
 	{
-		AndroidBankManager.instance.Purchase ( OnPurchaseSuccesful, sku );
+		AndroidBankManager.instance.Purchase ( OnPurchaseSuccessful, sku );
 	}	
 	public void DestroyPanel()
 	{
