@@ -60,8 +60,7 @@ public class QuestManager : MonoBehaviour
     public void GenerateNewLevelQuest()
     {
         QuestLibItem quest = QuestLibrary.instance.GetRandomItem(false);
-        QuestData qData = QuestData.CreateQuestData(quest);
-        currentLevelQuest = qData;
+        currentLevelQuest = QuestData.CreateQuestData(quest);
     }
 
     public void ChangeQuests()
@@ -99,34 +98,33 @@ public class QuestManager : MonoBehaviour
 
     public void LoadFromSave(JToken data)
     {
-        List<QuestData> questData = new List<QuestData>();
+        List<QuestData> quests = new List<QuestData>();
 
         foreach (JToken quest in data)
         {
-            QuestData quests = null;
             QuestLibItem item = QuestLibrary.instance.GetItem((int)quest["id"]);
-            quests = QuestData.CreateQuestData(item);
-            quests.value = (int)quest["progressValue"];
-            quests.isCompleted = (bool)quest["isCompleted"];
-            questData.Add(quests);
+            QuestData questData = QuestData.CreateQuestData(item);
+            questData.value = (int)quest["progressValue"];
+            questData.isCompleted = (bool)quest["isCompleted"];
+            quests.Add(questData);
         }
-        currentDailyQuests = questData;
+        currentDailyQuests = quests;
     }
     #endregion
     #region Reports
 
-    public void ReportObstacleQuest(Dictionary<string, int> dictionary)
+    public void ReportObstacleQuest(Dictionary<string, int> actionCounts)
     {
-        string hash = string.Empty;
+        string key = string.Empty;
         var obstacleQuest = GetLevelQuest<ObstacleQuestData>();
         if (obstacleQuest != null)
         {
-            hash = obstacleQuest.quest.obstacleType.ToString() + obstacleQuest.quest.action.ToString() + obstacleQuest.quest.obstacleID;
+            key = obstacleQuest.quest.obstacleType.ToString() + obstacleQuest.quest.action.ToString() + obstacleQuest.quest.obstacleID;
         }
 
-        if (dictionary.ContainsKey(hash))
+        if (actionCounts.ContainsKey(key))
         {
-            obstacleQuest.value = dictionary[hash];
+            obstacleQuest.value = actionCounts[key];
 
             if (obstacleQuest.value >= obstacleQuest.quest.value)
             {
@@ -138,9 +136,9 @@ public class QuestManager : MonoBehaviour
 
         foreach (ObstacleQuestData quest in quests)
         {
-            hash = quest.quest.obstacleType.ToString() + quest.quest.action.ToString() + quest.quest.obstacleID;
+            key = quest.quest.obstacleType.ToString() + quest.quest.action.ToString() + quest.quest.obstacleID;
 
-            if (dictionary.ContainsKey(hash))
+            if (actionCounts.ContainsKey(key))
             {
                 quest.value++;
 
@@ -265,23 +263,23 @@ public class QuestManager : MonoBehaviour
         }
     }
 
-    public void ReportCollectQuest(Dictionary<string, int> dictionary)
+    public void ReportCollectQuest(Dictionary<string, int> collectCounts)
     {
         List<CollectQuestData> quests = GetQuests<CollectQuestData>();
         var levelQuest = GetLevelQuest<CollectQuestData>();
 
-        string hash = string.Empty;
+        string key = string.Empty;
         if (levelQuest != null)
         {
-            hash += levelQuest.quest.item.ToString();
+            key += levelQuest.quest.item.ToString();
             if (levelQuest.quest.item == CollectQuest.CollectItem.boost)
             {
-                hash += levelQuest.quest.boostID.ToString();
+                key += levelQuest.quest.boostID.ToString();
             }
 
-            if (dictionary.ContainsKey(hash))
+            if (collectCounts.ContainsKey(key))
             {
-                levelQuest.value = dictionary[hash];
+                levelQuest.value = collectCounts[key];
 
                 if (levelQuest.value >= levelQuest.quest.value)
                 {
@@ -292,12 +290,12 @@ public class QuestManager : MonoBehaviour
 
         foreach (CollectQuestData quest in quests)
         {
-            string q_hash = quest.quest.item.ToString();
+            string questKey = quest.quest.item.ToString();
             if (quest.quest.item == CollectQuest.CollectItem.boost)
             {
-                q_hash += quest.quest.boostID.ToString();
+                questKey += quest.quest.boostID.ToString();
             }
-            if (dictionary.ContainsKey(q_hash))
+            if (collectCounts.ContainsKey(questKey))
             {
                 quest.value++;
             }
